@@ -51,7 +51,7 @@ namespace SolteLin.DVDBuilder
                 return null;
             }
 
-            return (new UTF8Encoding(false, false)).GetBytes(s);
+            return (new UTF8Encoding(false, false)).GetBytes(s + "\0");
         }
 
         #endregion // UTF-8 encoded string marshalling
@@ -100,7 +100,7 @@ namespace SolteLin.DVDBuilder
                 return null;
             }
 
-            return (new UnicodeEncoding(false, false)).GetBytes(s);
+            return (new UnicodeEncoding(false, false)).GetBytes(s + "\0");
         }
 
         #endregion // UTF-16 encoded string marshalling
