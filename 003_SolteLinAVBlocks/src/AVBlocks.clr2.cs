@@ -199,8 +199,8 @@ namespace SolteLin.AVBlocks
 			program = Native.StreamInfo_programNumber(nativeSi);
 			streamType = Native.StreamInfo_streamType(nativeSi);
 			streamSubType = Native.StreamInfo_streamSubType(nativeSi);
-			bitrate = 0;
-			bitrateMode = BitrateMode.Unknown;
+			bitrate = Native.StreamInfo_bitrate(nativeSi);
+			bitrateMode = Native.StreamInfo_bitrateMode(nativeSi);
 			return true;
 		}
 

@@ -217,7 +217,7 @@ namespace SolteLin.AVBlocks
             {
                 CheckDisposed();
 
-                return Native.MediaBuffer_freeLinearSpace(this.nativeRef);
+                return Native.MediaBuffer_capacity(this.nativeRef) - Native.MediaBuffer_dataSize(this.nativeRef);
             }
         }
 
@@ -226,6 +226,20 @@ namespace SolteLin.AVBlocks
             CheckDisposed();
 
             return Native.MediaBuffer_setData(this.nativeRef, dataOffset, dataSize);
+        }
+
+        public object Clone()
+        {
+            CheckDisposed();
+
+            int dataOffset = Native.MediaBuffer_dataOffset(this.nativeRef);
+            int dataSize = Native.MediaBuffer_dataSize(this.nativeRef);
+
+            UnmanagedMediaBuffer clone = new UnmanagedMediaBuffer(Native.MediaBuffer_capacity(this.nativeRef));
+            clone.Append(Native.MediaBuffer_start(this.nativeRef), dataOffset + dataSize);
+            clone.SetData(dataOffset, dataSize);
+
+            return clone;
         }
 
         #region IDisposable Members

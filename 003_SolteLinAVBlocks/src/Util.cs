@@ -48,7 +48,7 @@ namespace SolteLin.AVBlocks
 
             UTF8Encoding enc = new UTF8Encoding(false, false);  // Create a new instance without BOM (Byte-Order Mark)
 
-            return enc.GetBytes(s);
+            return enc.GetBytes(s + "\0");
         }
 
         internal static byte[] GetUtf16BytesFromString(String s)

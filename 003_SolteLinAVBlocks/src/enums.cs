@@ -587,6 +587,7 @@ namespace SolteLin.AVBlocks
         Mpeg2System = 12
     }
 
+#if !AVBLOCKS_CLR4
     public enum StreamType
     {
         Unknown = 0,
@@ -704,4 +705,5 @@ namespace SolteLin.AVBlocks
         On = 1,
         Auto = 2
     }
+#endif
 }

@@ -158,7 +158,7 @@ namespace SolteLin.AVBlocks
             id = Native.StreamInfo_ID(nativeAsi);
             program = Native.StreamInfo_programNumber(nativeAsi);
             streamType = (StreamType)Native.StreamInfo_streamType(nativeAsi);
-            streamSubType = (StreamType)Native.StreamInfo_streamSubType(nativeAsi);
+            streamSubType = (StreamSubType)Native.StreamInfo_streamSubType(nativeAsi);
             bitrate = Native.StreamInfo_bitrate(nativeAsi);
             bitrateMode = Native.StreamInfo_bitrateMode(nativeAsi);
             
