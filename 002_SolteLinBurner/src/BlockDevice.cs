@@ -101,7 +101,11 @@ namespace SolteLin.Burner
             }
         }
 
-        public bool SimulateBurn { get; set; }
+        public bool SimulateBurn
+        {
+            get { return NativeAPI.BlockDevice_simulateBurn(_nativeRef); }
+            set { NativeAPI.BlockDevice_setSimulateBurn(_nativeRef, value); }
+        }
 
         /// <summary>
         /// Open the written image for read and write using automatic detection of
@@ -290,6 +294,7 @@ namespace SolteLin.Burner
                                                              closeSession,
                                                              closeDisc,
                                                              dismount);
+            GC.KeepAlive(fileSystemLayout);
 
             if (IntPtr.Zero != nativeLayout)
             {

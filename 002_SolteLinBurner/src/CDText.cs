@@ -249,11 +249,12 @@ namespace SolteLin.Burner
 
 			CDText cdText = new CDText();
 			cdText.Language = NativeAPI.CDText_language(nativeCDText);
+			CDTextCodePage codePage = NativeAPI.CDText_codePage(nativeCDText);
 	
 			cdText.CopyBufferFromNative(nativeCDText);
 			cdText.CopyCDTextItemTypesFromNative(nativeCDText);
 	
-			cdText.CodePage = NativeAPI.CDText_codePage(nativeCDText);
+			cdText.CodePage = codePage;
 
 			return cdText;
 		}

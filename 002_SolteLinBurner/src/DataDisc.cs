@@ -346,6 +346,7 @@ namespace SolteLin.Burner
                 rootFolderNative = rootFolder.ToNative();
             
             bool result = NativeAPI.DataDisc_setImageLayout(this.nativeRef, rootFolderNative, sortByFilename);
+            this.imageLayout = rootFolder;
             
             if (rootFolderNative != IntPtr.Zero)
                 NativeAPI.DataFile_release(rootFolderNative);
@@ -490,7 +491,9 @@ namespace SolteLin.Burner
         {
             this.CheckDisposed();
             StreamProxy proxy = new StreamProxy(image);
-            return NativeAPI.DataDisc_writeImageToDiscEx(this.nativeRef, proxy.NativeStreamCallback, IntPtr.Zero, dismountVolume);
+            bool result = NativeAPI.DataDisc_writeImageToDiscEx(this.nativeRef, proxy.NativeStreamCallback, IntPtr.Zero, dismountVolume);
+            GC.KeepAlive(proxy);
+            return result;
         }
 
         public bool WriteImageToDisc(Stream image)
@@ -587,5 +590,6 @@ namespace SolteLin.Burner
         private JolietVolumeProps jolietProps = null;
         private CachePolicy _cache = null;
         private BootProps bootProps = null;
+        private DataFile imageLayout = null;
     }
 }

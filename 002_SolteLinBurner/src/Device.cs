@@ -697,9 +697,9 @@ namespace SolteLin.Burner
 
             bool result = false;
 
-            if (null != trackBuffer && 0 < trackBuffer.Blocks && 0 < trackBuffer.BlockSize)
+            if (null != trackBuffer && 0 < trackBuffer.MaxBlocks && 0 < trackBuffer.BlockSize)
             {
-                IntPtr nativeTrackBuffer = NativeAPI.CreateTrackBuffer(trackBuffer.BlockSize, (uint)trackBuffer.Blocks);
+                IntPtr nativeTrackBuffer = NativeAPI.CreateTrackBuffer(trackBuffer.BlockSize, (uint)trackBuffer.MaxBlocks);
 
                 if (NativeAPI.Device_readAudio(_nativeRef, nativeTrackBuffer, startAddress, blocks))
                 {

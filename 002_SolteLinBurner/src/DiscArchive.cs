@@ -70,6 +70,7 @@ namespace SolteLin.Burner
 			_nativeFooterPolicy.size = new NativeAPI.DiscArchiveFooterPolicy_size(OnNativeFooterSize);
 
 			NativeAPI.DiscArchive_setCallback(_nativeRef, _nativeCallback);
+			NativeAPI.DiscArchive_setFooterPolicy(_nativeRef, _nativeFooterPolicy);
 		}
 
 		#region Private methods

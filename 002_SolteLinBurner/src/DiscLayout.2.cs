@@ -175,7 +175,7 @@ namespace SolteLin.Burner
                 CheckDisposed();
                 if (null == _layoutFooter)
                 {
-                    IntPtr nativeDataFile = NativeAPI.DiscLayout_contentOnDisc(_nativeRef);
+                    IntPtr nativeDataFile = NativeAPI.DiscLayout_footer(_nativeRef);
                     if (IntPtr.Zero != nativeDataFile)
                     {
                         _layoutFooter = SolteLin.Burner.DataFile.FromNative(nativeDataFile);
