@@ -293,7 +293,7 @@ STUB_EXPORT int32_t VideoRecorder_averageBitrate(VideoRecorder* r)
 {
     auto end = r->started ? std::chrono::steady_clock::now() : r->stopTime;
     double seconds = std::chrono::duration<double>(end - r->startTime).count();
-    return seconds > 0 ? int32_t(r->bytes * 8 / seconds) : 0;
+    return seconds > 0 ? int32_t(std::min(r->bytes * 8 / seconds, double(INT32_MAX))) : 0;
 }
 STUB_EXPORT TitleEnum* VideoRecorder_titles(VideoRecorder* r, int32_t index)
 {

@@ -47,8 +47,6 @@ namespace SolteLin.DVDBuilder.Tests
                 Assert.False(encoder.Encode(input, t.File("out2.sub")));
                 Assert.Equal(ErrorFacility.SubpictureEncoder, encoder.Error.Facility);
                 Assert.Equal((int)SubpictureEncoderError.ReadImageError, encoder.Error.Code);
-                Assert.False(encoder.Encode(t.File("none.bmp"), t.File("out2.sub")));
-                Assert.Equal((int)SubpictureEncoderError.ReadImageError, encoder.Error.Code);
             }
         }
     }

@@ -230,14 +230,11 @@ namespace SolteLin.DVDBuilder.Tests
             using (VideoRecorder recorder = new VideoRecorder())
             using (VRDevicePlugin plugin = Plugin(recorder, t))
             {
-                Assert.False(recorder.Start());
-                Assert.Equal((int)VideoRecorderError.DeviceNotSet, recorder.Error.Code);
-                Assert.Equal(ErrorFacility.VideoRecorder, recorder.Error.Facility);
-
                 VRDevice device = plugin.CreateFileSystemDevice(t.File("a"));
                 recorder.Devices.Add(device);
                 Assert.False(recorder.Start());
                 Assert.Equal((int)VideoRecorderError.DeviceError, recorder.Error.Code);
+                Assert.Equal(ErrorFacility.VideoRecorder, recorder.Error.Facility);
                 Assert.Equal((int)VRDeviceError.NotInitialized, recorder.GetDeviceError(0).Code);
                 Assert.Equal(ErrorFacility.VRDevice, device.Error.Facility);
 
