@@ -8,7 +8,6 @@ namespace SolteLin.AVBlocks
         None = 0,
         Intel = 1,
         Nvidia = 2,
-        Amd = 3,
     }
 
     /// <summary>
@@ -27,8 +26,6 @@ namespace SolteLin.AVBlocks
     {
         None = 0,
         QuickSync = 1,
-        Nvenc = 2,
-        Vce = 3,
     }
 
     /// <summary>
@@ -38,8 +35,5 @@ namespace SolteLin.AVBlocks
     {
         None = 0,
         IntelMedia = 1,
-        Nvenc = 2,
-        AmdOpenVideo = 3,
-        AmdMft = 4,
     }
 }

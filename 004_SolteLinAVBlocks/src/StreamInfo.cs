@@ -30,8 +30,8 @@ namespace SolteLin.AVBlocks
             this.program = Native.StreamInfo_programNumber(nativeSi);
             this.streamType = Native.StreamInfo_streamType(nativeSi);
             this.streamSubType = Native.StreamInfo_streamSubType(nativeSi);
-            this.bitrate = 0;
-            this.bitrateMode = BitrateMode.Unknown;
+            this.bitrate = Native.StreamInfo_bitrate(nativeSi);
+            this.bitrateMode = Native.StreamInfo_bitrateMode(nativeSi);
             
             return true;
         }

@@ -9,7 +9,7 @@ using namespace avb;
 namespace {
 
 // HwVendor, HwCodecType, HwEngine and HwApi values (004 HwEnums.cs)
-enum : int32_t { VendorNone = 0, VendorIntel = 1, VendorNvidia = 2, VendorAmd = 3 };
+enum : int32_t { VendorNone = 0, VendorIntel = 1 };
 enum : int32_t { CodecH264Encoder = 1, EngineQuickSync = 1, ApiIntelMedia = 1 };
 enum : int32_t { ColorYV12 = 1, ColorNV12, ColorYUY2, ColorUYVY, ColorYUV411, ColorYUV420, ColorYUV422, ColorYUV444,
                  ColorY411, ColorY41P, ColorBGR32, ColorBGR24, ColorBGR565, ColorBGR555, ColorBGR444, ColorGRAY,

@@ -98,6 +98,7 @@ namespace SolteLin.AVBlocks.Tests
                 Assert.False(info.IsReady);
                 Assert.True(info.Push(new MediaBuffer(wav.Skip(20).ToArray())));
                 Assert.True(info.Push(null));
+                Assert.False(info.Push(new MediaBuffer(new byte[] { 1 })));   // after the end of stream
                 Assert.True(info.IsReady);
                 AudioStreamInfo a = Assert.IsType<AudioStreamInfo>(Assert.Single(info.Streams));
                 Assert.Equal(1, a.Channels);

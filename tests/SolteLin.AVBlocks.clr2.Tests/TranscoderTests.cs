@@ -116,12 +116,15 @@ namespace SolteLin.AVBlocks.Tests
         {
             using (Transcoder t = Make(PinSocket(), new MediaSocket()))
             {
+                TranscoderStatus? status = null;
+                t.OnStatus += (sender, e) => status = e.Status;
                 Assert.True(t.Open());
                 Assert.True(t.Push(0, new MediaSample { Buffer = new MediaBuffer(new byte[] { 1, 2, 3 }) }));
                 Assert.True(t.Push(0, new MediaSample { Buffer = new MediaBuffer(new byte[] { 4, 5 }), StartTime = 7 }));
-                Assert.True(t.Push(0, null));
                 Assert.True(t.Stop(0));
+                Assert.False(t.Push(0, new MediaSample { Buffer = new MediaBuffer(new byte[] { 6 }) }));   // the input has ended
                 Assert.True(t.Flush());
+                Assert.Equal(TranscoderStatus.Completed, status);
                 int index;
                 MediaSample s = new MediaSample();
                 Assert.True(t.Pull(out index, s));
@@ -148,6 +151,9 @@ namespace SolteLin.AVBlocks.Tests
                 int index;
                 Assert.False(t.Pull(out index, new MediaSample()));
                 Assert.Equal((int)TranscoderError.InputNeeded, t.Error.Code);
+                Assert.True(t.Push(0, null));   // end of stream: nothing more will come
+                Assert.False(t.Pull(out index, new MediaSample()));
+                Assert.Equal((int)CodecError.EOS, t.Error.Code);
             }
         }
 

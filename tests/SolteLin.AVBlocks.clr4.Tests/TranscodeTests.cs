@@ -131,6 +131,7 @@ namespace SolteLin.AVBlocks.Tests
             for (int at = 20; at < wav.Length; at += 4000)
                 Assert.True(info.Push(0, new MediaSample { Buffer = new MediaBuffer(wav.Skip(at).Take(4000).ToArray()) }));
             Assert.True(info.EndOfStream(0));
+            Assert.False(info.Push(0, new MediaSample { Buffer = new MediaBuffer(new byte[] { 1 }) }));   // after the end of stream
             Assert.True(info.Flush());
             Assert.True(info.IsReady);
             CheckTone(info.Outputs[0], 1.0);
@@ -262,6 +263,7 @@ namespace SolteLin.AVBlocks.Tests
             var output = new MediaSocket { File = outFile, StreamType = StreamType.Wave, Metadata = new Metadata() };
             output.Pins.Add(pin);
             output.Pins.Add(new MediaPin { StreamInfo = video });
+            output.Pins.Add(new MediaPin { StreamInfo = new DataStreamInfo { Bitrate = 64000, BitrateMode = BitrateMode.CBR } });
             output.Metadata.Attributes.Add(new MetaAttribute(Meta.Title, "Written"));
             output.Metadata.Pictures.Add(new MetaPicture { MimeType = MimeType.Png, PictureType = MetaPictureType.FrontCover, Description = "cover", Bytes = new byte[] { 1, 2, 3 } });
 
@@ -275,6 +277,7 @@ namespace SolteLin.AVBlocks.Tests
                 Assert.Equal(8000, ((AudioStreamInfo)back[0].StreamInfo).SampleRate);
                 var v = Assert.IsType<VideoStreamInfo>(back[1].StreamInfo);
                 Assert.Equal((320, 240, 25.0, ColorFormat.BGR32, ScanType.Progressive), (v.FrameWidth, v.FrameHeight, v.FrameRate, v.ColorFormat, v.ScanType));
+                Assert.Equal((64000, BitrateMode.CBR), (back[2].StreamInfo.Bitrate, back[2].StreamInfo.BitrateMode));
                 Assert.True(t.Run(), t.Error.Message);
                 t.Close();
             }
