@@ -417,6 +417,7 @@ namespace SolteLin.Burner
             IntPtr nativeOutput = output.ToNative();
             bool result = NativeAPI.AudioCD_readTrackFromCD(nativeRef, trackNumber, nativeOutput);
             NativeAPI.AudioOutput_release(nativeOutput);
+            GC.KeepAlive(output);
             return result;
         }
 
@@ -426,6 +427,7 @@ namespace SolteLin.Burner
             IntPtr nativeOutput = output.ToNative();
             bool result = NativeAPI.AudioCD_readBlocksFromCD(nativeRef, startLba, blocks, nativeOutput);
             NativeAPI.AudioOutput_release(nativeOutput);
+            GC.KeepAlive(output);
             return result;
         }
 

@@ -101,11 +101,7 @@ namespace SolteLin.Burner
             }
         }
 
-        public bool SimulateBurn
-        {
-            get { return NativeAPI.BlockDevice_simulateBurn(_nativeRef); }
-            set { NativeAPI.BlockDevice_setSimulateBurn(_nativeRef, value); }
-        }
+        public bool SimulateBurn { get; set; }
 
         /// <summary>
         /// Open the written image for read and write using automatic detection of

@@ -724,7 +724,7 @@ namespace SolteLin.Burner
         [DllImport(Lib)] internal static extern bool AudioCD_closeDisc(IntPtr audioCD);
         [DllImport(Lib)] internal static extern void AudioCD_setCloseDisc(IntPtr audioCD, bool value);
         [DllImport(Lib)] internal static extern IntPtr AudioCD_createCDSession(IntPtr audioCD);
-        [DllImport(Lib)] internal static extern void AudioCD_setDevice(IntPtr audioCD, IntPtr reserved);
+        [DllImport(Lib)] internal static extern void AudioCD_setDevice(IntPtr audioCD, IntPtr device);
         [DllImport(Lib)] internal static extern IntPtr AudioCD_error(IntPtr audioCD);
         [DllImport(Lib)] internal static extern IntPtr AudioCD_errorInput(IntPtr audioCD);
         [DllImport(Lib)] internal static extern int AudioCD_inputLength(IntPtr audioCD, IntPtr audioInput);
@@ -792,7 +792,7 @@ namespace SolteLin.Burner
         [DllImport(Lib)] internal static extern IntPtr DataDisc_copyImageLayout(IntPtr dataDisc);
         [DllImport(Lib)] internal static extern DataOverwriteFlags DataDisc_dataOverwrite(IntPtr dataDisc);
         [DllImport(Lib)] internal static extern void DataDisc_setDataOverwrite(IntPtr dataDisc, DataOverwriteFlags value);
-        [DllImport(Lib)] internal static extern void DataDisc_setDevice(IntPtr dataDisc, IntPtr reserved);
+        [DllImport(Lib)] internal static extern void DataDisc_setDevice(IntPtr dataDisc, IntPtr device);
         [DllImport(Lib)] internal static extern bool DataDisc_dvdVideo(IntPtr dataDisc);
         [DllImport(Lib)] internal static extern void DataDisc_setDVDVideo(IntPtr dataDisc, bool value);
         [DllImport(Lib)] internal static extern IntPtr DataDisc_error(IntPtr dataDisc);
@@ -1078,7 +1078,7 @@ namespace SolteLin.Burner
         [DllImport(Lib)] internal static extern bool DiscLayout_close(IntPtr discLayout);
         [DllImport(Lib)] internal static extern IntPtr DiscLayout_content(IntPtr discLayout);
         [DllImport(Lib)] internal static extern IntPtr DiscLayout_contentOnDisc(IntPtr discLayout);
-        [DllImport(Lib)] internal static extern void DiscLayout_setDevice(IntPtr discLayout, IntPtr reserved);
+        [DllImport(Lib)] internal static extern void DiscLayout_setDevice(IntPtr discLayout, IntPtr device);
         [DllImport(Lib)] internal static extern IntPtr DiscLayout_error(IntPtr discLayout);
         [DllImport(Lib)] internal static extern IntPtr DiscLayout_footer(IntPtr discLayout);
         [DllImport(Lib)] internal static extern void DiscLayout_setFooter(IntPtr discLayout, IntPtr dataFile);
@@ -1119,8 +1119,6 @@ namespace SolteLin.Burner
         [DllImport(Lib)] internal static extern bool BlockDevice_finalizeDisc(IntPtr blockDevice, IntPtr layout, [MarshalAs(UnmanagedType.LPWStr)] string volumeLabel, bool closeTrack, bool closeSession, bool closeDisc, bool dismount);
         [DllImport(Lib)] internal static extern bool BlockDevice_isFinalized(IntPtr blockDevice);
         [DllImport(Lib)] internal static extern bool BlockDevice_open(IntPtr blockDevice, int openFlags, int startAddress);
-        [DllImport(Lib)] internal static extern bool BlockDevice_simulateBurn(IntPtr blockDevice);
-        [DllImport(Lib)] internal static extern void BlockDevice_setSimulateBurn(IntPtr blockDevice, bool value);
         [DllImport(Lib)] internal static extern IntPtr BlockDevice_tempDiscID(IntPtr blockDevice);
         internal static string BlockDevice_tempDiscIDString(IntPtr blockDevice) { return Marshal.PtrToStringUni(BlockDevice_tempDiscID(blockDevice)); }
         [DllImport(Lib)] internal static extern void BlockDevice_setTempDiscID(IntPtr blockDevice, [MarshalAs(UnmanagedType.LPWStr)] string value);

@@ -333,7 +333,6 @@ STUB_EXPORT int32_t CDText_count(void* p)
     for (auto& s : O(p)->strs) n = std::max(n, std::stoi(s.first.substr(s.first.rfind('.') + 1)) + 1);
     return n;
 }
-struct BufferData { uint8_t* buffer; uint32_t bufferSizeInBytes; };
 STUB_EXPORT int32_t CDText_getRawData(void* p, BufferData* b)
 {
     b->buffer = text(p)->raw.data();

@@ -37,7 +37,6 @@ STUB_EXPORT void* CreateBlockDevice() { return make("BlockDevice"); }
 STUB_EXPORT void BlockDevice_setDevice(void* p, void* device) { set_obj(p, "device", device); }
 BURNER_INT_GET(BlockDevice, int32_t, writeAddress)
 BURNER_INT_GET(BlockDevice, int32_t, isFinalized)
-BURNER_INT(BlockDevice, int32_t, simulateBurn, setSimulateBurn)
 BURNER_STR(BlockDevice, tempDiscID, setTempDiscID)
 
 STUB_EXPORT int32_t BlockDevice_open(void* p, int32_t flags, int32_t startLba)
@@ -45,7 +44,7 @@ STUB_EXPORT int32_t BlockDevice_open(void* p, int32_t flags, int32_t startLba)
     if (!get_obj(p, "device")) return fail(p, FacBlockDevice, DeviceNotSet, "no device is set");
     Disc d = load_disc(drive(p));
     if (!d.present()) return fail(p, FacBlockDevice, MediumNotPresent, "no disc in the drive");
-    if (d.closed || d.profile == 0x08 || d.profile == 0x10 || d.profile == 0x40)
+    if (d.closed || d.rom())
         return fail(p, FacBlockDevice, IncompatibleMedia, "the disc is closed or cannot be written");
     set_int(p, "writeAddress", startLba < 0 ? next_writable(d) : startLba);
     set_int(p, "open", 1);
@@ -60,22 +59,19 @@ STUB_EXPORT int32_t BlockDevice_write(void* p, const uint8_t* data, uint32_t len
     if (!opened(p, d)) return false;
     if (!data || !length) return fail(p, FacBlockDevice, InvalidParameters, "no data to write");
     if (length % BlockBytes) return fail(p, FacBlockDevice, InvalidBlockSize, "the data is no whole number of blocks");
-    int32_t blocks = int32_t(length / BlockBytes);
-    if (!get_int(p, "simulateBurn")) {
-        int32_t n = int32_t(get_int(p, "track"));
-        if (!n || d.tracks.empty() || d.tracks.back().number != n) {
-            if (!(n = append_track(d, p, false, data, length, BlockBytes, false, false))) return false;
-            set_int(p, "track", n);
-        } else if (blocks > free_blocks(d)) {
-            return fail(p, FacDevice, DeviceEndOfUserArea, "the data does not fit on the disc");
-        } else if (!stub::append_file(track_file(d, n), data, length)) {
-            return fail(p, FacDevice, DeviceWriteProtected, "cannot write " + track_file(d, n));
-        } else {
-            d.tracks.back().blocks += blocks;
-        }
-        d.tracks.back().closed = false;
-        save_disc(d);
+    int32_t blocks = int32_t(length / BlockBytes), n = int32_t(get_int(p, "track"));
+    if (!n || d.tracks.empty() || d.tracks.back().number != n) {
+        if (!(n = append_track(d, p, false, data, length, BlockBytes, false, false))) return false;
+        set_int(p, "track", n);
+    } else if (blocks > free_blocks(d)) {
+        return fail(p, FacDevice, DeviceEndOfUserArea, "the data does not fit on the disc");
+    } else if (!stub::append_file(track_file(d, n), data, length)) {
+        return fail(p, FacDevice, DeviceWriteProtected, "cannot write " + track_file(d, n));
+    } else {
+        d.tracks.back().blocks += blocks;
     }
+    d.tracks.back().closed = false;
+    save_disc(d);
     set_int(p, "writeAddress", get_int(p, "writeAddress") + blocks);
     return ok(p);
 }
@@ -94,7 +90,7 @@ STUB_EXPORT int32_t BlockDevice_finalizeDisc(void* p, void* layout, const char16
     ImagePlan plan = plan_image(layout, "label " + path8(label) + "\n", drive(p), next_writable(d));
     if (build_image(plan, drive(p), image, ImageHooks(), &failed, why) != ImageOk)
         return fail(p, FacBlockDevice, InvalidDataSource, why);
-    if (!get_int(p, "simulateBurn") && !append_track(d, p, false, image.data(), image.size(), BlockBytes, closeSession, closeDisc))
+    if (!append_track(d, p, false, image.data(), image.size(), BlockBytes, closeSession, closeDisc))
         return false;
     set_int(p, "isFinalized", 1);
     return ok(p);

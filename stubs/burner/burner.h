@@ -83,6 +83,9 @@ struct DeviceCallback {
     void (*onWriteLeadOut)(uint32_t blocks, uint32_t allBlocks, void*);
 };
 
+// NativeAPI.BufferDataContainerC: a buffer and its size in bytes.
+struct BufferData { uint8_t* buffer; uint32_t bufferSizeInBytes; };
+
 // A Device handle: one per createDevice, all onto the shared drive folder; engine is retained.
 struct Device : Obj {
     int drive;
@@ -96,7 +99,7 @@ inline int drive_of(void* device) { return device ? static_cast<Device*>(device)
 // ---- simulated drives and discs -------------------------------------------------------------
 const int DriveCount = 2;
 // MediaProfile values used by the core.
-enum : int32_t { NoCurrentProfile = 0, CdR = 0x09, CdRw = 0x0A, DvdPlusRw = 0x1A, BdRe = 0x43 };
+enum : int32_t { NoCurrentProfile = 0, CdRw = 0x0A, DvdPlusRw = 0x1A, BdRe = 0x43 };
 
 struct Track {
     int32_t session, number;
@@ -115,6 +118,7 @@ struct Disc {
     std::vector<Track> tracks;
     bool present() const { return profile != NoCurrentProfile; }
     bool blank() const { return tracks.empty(); }
+    bool rom() const { return profile == 0x08 || profile == 0x10 || profile == 0x40; } // CD-, DVD-, BD-ROM
 };
 
 std::recursive_mutex& drives_mutex();                        // lock around read-modify-write of a disc

@@ -258,7 +258,7 @@ int32_t append_track(Disc& d, void* errObj, bool audio, const uint8_t* data, siz
 {
     if (!d.present())
         return fail(errObj, FacDevice, DeviceMediumNotPresent, "no disc in drive " + std::to_string(d.drive));
-    if (d.closed || d.profile == 0x08 || d.profile == 0x10 || d.profile == 0x40)
+    if (d.closed || d.rom())
         return fail(errObj, FacDevice, DeviceIncompatibleMedium, "the disc cannot be written");
     Track t;
     t.blocks = int32_t((size + blockSize - 1) / blockSize);
@@ -307,6 +307,7 @@ void erase_disc(Disc& d)
 {
     for (const Track& t : d.tracks) fs::remove(track_file(d, t.number));
     fs::remove(disc_file(d, "cdtext.bin"));
+    fs::remove(disc_file(d, "mcn"));
     d.tracks.clear();
     d.closed = d.sessionOpen = false;
     save_disc(d);

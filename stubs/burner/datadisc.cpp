@@ -86,7 +86,7 @@ bool writable(void* p, Disc& d)
     d = load_disc(drive(p));
     int64_t m = get_int(p, "writeMethod");
     if (!d.present()) return fail(p, FacDataDisc, MediumNotPresent, "no disc in the drive");
-    if (d.closed || d.profile == 0x08 || d.profile == 0x10 || d.profile == 0x40)
+    if (d.closed || d.rom())
         return fail(p, FacDataDisc, IncompatibleMedia, "the disc is closed or cannot be written");
     if (m && !(profile_cd(d.profile) ? m <= 0x20 : profile_bd(d.profile) ? m == 0x200 : m >= 0x40 && m <= 0x100))
         return fail(p, FacDataDisc, InvalidWriteMethod, "the write method does not suit the media");

@@ -70,9 +70,7 @@ ImageResult build_image(const ImagePlan& plan, int drive, std::vector<uint8_t>& 
 
 // Parses an image's manifest into a new directory tree (one reference), NULL when data holds no
 // manifest. Files point at their data: with imagePath, source DiscImage (path = imagePath,
-// discAddress = block); else source Disc at discAddress = base + block. header gets the header lines.
-DataFile* parse_image(const std::vector<uint8_t>& data, const std::string& imagePath, int32_t base,
-                      std::vector<std::string>* header = nullptr);
-std::string header_value(const std::vector<std::string>& header, const std::string& key); // "" when absent
+// discAddress = block); else source Disc at discAddress = base + block.
+DataFile* parse_image(const std::vector<uint8_t>& data, const std::string& imagePath, int32_t base);
 
 } // namespace burner

@@ -224,8 +224,7 @@ static DataFile* node(DataFile* root, const std::string& path, bool directory)
     }
 }
 
-DataFile* parse_image(const std::vector<uint8_t>& data, const std::string& imagePath, int32_t base,
-                      std::vector<std::string>* header)
+DataFile* parse_image(const std::vector<uint8_t>& data, const std::string& imagePath, int32_t base)
 {
     std::string text(data.begin(), data.end());
     if (text.compare(0, 7, "SLIMG1\n")) return nullptr;
@@ -247,18 +246,9 @@ DataFile* parse_image(const std::vector<uint8_t>& data, const std::string& image
             set_int(file, "dataSource", imagePath.empty() ? SourceDisc : SourceDiscImage);
             set_int(file, "discAddress", imagePath.empty() ? base + block : block);
             set_str8(file, "path", imagePath);
-        } else if (header) {
-            header->push_back(line);
         }
     }
     return root;
-}
-
-std::string header_value(const std::vector<std::string>& header, const std::string& key)
-{
-    for (const std::string& h : header)
-        if (!h.compare(0, key.size() + 1, key + " ")) return h.substr(key.size() + 1);
-    return "";
 }
 
 } // namespace burner

@@ -336,7 +336,6 @@ BURNER_STR_GET(BDMediaInfo, mediaTypeID)
 BURNER_INT_GET(BDMediaInfo, int32_t, productRevision)
 BURNER_STR_GET(DVDMinusMediaInfo, manufacturerID1)
 BURNER_STR_GET(DVDMinusMediaInfo, manufacturerID2)
-struct BufferData { uint8_t* buffer; uint32_t bufferSizeInBytes; };
 // ID3: the first six bytes of the media type, into the caller's buffer.
 STUB_EXPORT void DVDMinusMediaInfo_manufacturerID3(void* p, BufferData* b)
 {

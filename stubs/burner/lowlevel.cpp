@@ -22,7 +22,6 @@ enum : int32_t {
 enum : int32_t { Audio = 0, Mode0 = 1, Mode1 = 2, Mode2Formless = 3, Mode2Form1 = 4, Mode2Form2 = 5, Mode2Mixed = 6,
     ModeRaw = 7, Mode2Form1Xa = 8, Mode2Form1XaRaw = 9, TrackError = 255 };
 const int32_t Raw = 2352, SubChannel = 96;
-struct BufferData { uint8_t* buffer; uint32_t bufferSizeInBytes; };
 
 bool no_disc(void* p, const Disc& d) { return fail(p, FacDevice, DeviceMediumNotPresent, "no disc in drive " + std::to_string(d.drive)); }
 bool disc_of(void* p, Disc& d)
@@ -115,7 +114,7 @@ bool start_session(void* p, int media, bool simulate, void* session, bool closeS
     if (!disc_of(p, d)) return false;
     if (writer(p)) return fail(p, FacDevice, SingleOpenSession, "a session is already open");
     bool fits = media == 0 ? profile_cd(d.profile) : media == 1 ? profile_dvd(d.profile) : profile_bd(d.profile);
-    if (!fits || d.closed || d.profile == 0x08 || d.profile == 0x10 || d.profile == 0x40)
+    if (!fits || d.closed || d.rom())
         return fail(p, FacDevice, DeviceIncompatibleMedium, std::string(profile_name(d.profile)) + " cannot take this session");
     Writer* w = new Writer();
     w->simulate = simulate, w->closeSession = closeSession, w->closeDisc = closeDisc;
@@ -395,13 +394,14 @@ STUB_EXPORT int32_t Device_writeData(void* p, int32_t lba, const uint8_t* data, 
 STUB_EXPORT int32_t Device_reserveTrack(void* p, uint32_t blocks) { return reserve(p, blocks); }
 STUB_EXPORT int32_t Device_reserveTrackLBA(void* p, uint32_t endLba) { return reserve(p, int64_t(endLba) - next_writable(load_disc(drive_of(p))) + 1); }
 
+// The track is numbered from 0 here, as Device.CloseTrack documents it (1 is the disc's track 2).
 STUB_EXPORT int32_t Device_closeTrack(void* p, uint16_t number)
 {
     std::lock_guard<std::recursive_mutex> lock(drives_mutex());
     Disc d;
     if (!disc_of(p, d)) return false;
     for (Track& t : d.tracks)
-        if (t.number == number) return t.closed = true, save_disc(d), true;
+        if (t.number == number + 1) return t.closed = true, save_disc(d), true;
     return fail(p, FacDevice, DeviceInvalidParameters, "no track " + std::to_string(number));
 }
 STUB_EXPORT int32_t Device_closeLastSession(void* p)

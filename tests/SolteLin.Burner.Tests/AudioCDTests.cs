@@ -48,13 +48,16 @@ namespace SolteLin.Burner.Tests
             text.Items[0] = new CDTextItem { Title = "Album", Performer = "Band" };
             text.Items[1] = new CDTextItem { Title = "First" };
             text.Items[2] = new CDTextItem { Title = "Second" };
-            using var cd = new AudioCD { Device = device, CDText = text, WriteMethod = WriteMethod.Sao };
+            using var cd = new AudioCD { Device = device, CDText = text, WriteMethod = WriteMethod.Sao, CloseDisc = true };
             cd.AudioInputs.Add(fromFile);
             cd.AudioInputs.Add(fromStream);
 
             Assert.Equal(350, cd.GetInputLength(fromStream));
             Assert.Equal(150 + 400 + 350, cd.SessionLength);
-            Assert.Equal(new[] { 150, 550 }, cd.CreateCDSession().Tracks.Select(t => t.Start));
+            var session = cd.CreateCDSession();
+            Assert.Equal(new[] { 150, 550 }, session.Tracks.Select(t => t.Start));
+            session.Tracks[1].End -= 50; // the session set cuts the second track short
+            cd.CDSession = session;
 
             var statuses = new List<AudioCDStatus>();
             int track = 0, position = 0;
@@ -63,15 +66,15 @@ namespace SolteLin.Burner.Tests
             cd.OnWriteProgress += (s, e) => position = e.Position;
             Assert.True(cd.WriteToCD(), cd.Error.Message);
             Assert.Equal(new[] { AudioCDStatus.DecodingAudio, AudioCDStatus.Writing, AudioCDStatus.WritingLeadOut }, statuses.Skip(2));
-            Assert.Equal((2, 750), (track, position));
-            Assert.Equal(new[] { 400, 350 }, device.ReadToc().Tracks.Where(t => t.IsAudio).Select(t => device.ReadTrackInfoEx(t.TrackNumber).TrackSize));
+            Assert.Equal((2, 700, DiscStatus.Closed), (track, position, device.ReadDiscInfo().DiscStatus));
+            Assert.Equal(new[] { 400, 300 }, device.ReadToc().Tracks.Where(t => t.IsAudio).Select(t => device.ReadTrackInfoEx(t.TrackNumber).TrackSize));
 
             string ripped = Path.Combine(Drives.Root, "ripped.wav");
             Assert.True(cd.ReadFromCD(1, new AudioOutput { FilePath = ripped }));
             Assert.Equal(one, File.ReadAllBytes(ripped).Skip(44));
             var stream = new MemoryStream();
             Assert.True(cd.ReadFromCD(2, new AudioOutput { Stream = stream, Storage = AudioStorageType.Stream }));
-            Assert.Equal(two.Skip(100 * 2352).Take(350 * 2352), stream.ToArray().Skip(44));
+            Assert.Equal(two.Skip(100 * 2352).Take(300 * 2352), stream.ToArray().Skip(44));
 
             var read = device.ReadCDText();
             Assert.Equal(new[] { "Album", "First", "Second" }, read.Items.Values.Select(i => i.Title));

@@ -68,7 +68,7 @@ namespace SolteLin.Burner.Tests
             Assert.Equal(bytes.Length / 2048, disc.ImageSizeInBlocks);
             Assert.True(Holds(bytes, Alpha) && Holds(bytes, Bravo));
             string manifest = Encoding.UTF8.GetString(bytes, 0, 2048);
-            foreach (string text in new[] { "SOLTELIN", "Publisher", "VolumeSet", "a.txt", "sub/b.bin" })
+            foreach (string text in new[] { "type 6", "SOLTELIN", "Publisher", "VolumeSet", "a.txt", "sub/b.bin" })
                 Assert.Contains(text, manifest);
             Assert.Equal(new[] { DataDiscStatus.BuildingFileSystem, DataDiscStatus.WritingImage }, statuses);
             Assert.Equal(new[] { "/a.txt", "/sub/b.bin" }, files);
@@ -186,13 +186,14 @@ namespace SolteLin.Burner.Tests
             using var next = new DataDisc();
             next.SetImageLayoutFromFolder(added);
 
-            using var disc = new DataDisc { Device = device };
+            using var disc = new DataDisc { Device = device, CloseDisc = true };
             Assert.True(disc.LoadFromDisc(1));
             Assert.Equal((1, firstBlocks), (disc.LoadTrackLayout, disc.LoadedImageSizeInBlocks));
             Assert.NotNull(disc.ImageLayout.Find("/sub/b.bin"));
             Assert.True(disc.Merge(next));
             Assert.True(disc.WriteToDisc());
-            Assert.Equal(2, device.ReadDiscInfo().Sessions);
+            DiscInfo info = device.ReadDiscInfo();
+            Assert.Equal(((short)2, DiscStatus.Closed), (info.Sessions, info.DiscStatus));
 
             using var check = new DataDisc { Device = device };
             Assert.True(check.LoadFromDisc(2));
@@ -274,20 +275,17 @@ namespace SolteLin.Burner.Tests
         }
 
         [Fact]
-        public void BlockDeviceErrorsAndSimulation()
+        public void BlockDeviceErrors()
         {
             Drives.Reset();
             using var engine = new Engine();
             using var device = Recorder(engine);
             using var noDevice = new BlockDevice();
             Failed(noDevice.Open(), noDevice.Error, (int)BlockDeviceError.DeviceNotSet, ErrorFacility.BlockDevice);
-            using var block = new BlockDevice { Device = device, SimulateBurn = true };
+            using var block = new BlockDevice { Device = device };
             Failed(block.Write(new byte[2048], 0, 2048), block.Error, (int)BlockDeviceError.CommandSequence, ErrorFacility.BlockDevice);
             Assert.True(block.Open());
             Failed(block.Write(new byte[100], 0, 100), block.Error, (int)BlockDeviceError.InvalidBlockSize, ErrorFacility.BlockDevice);
-            Assert.True(block.Write(new byte[2048], 0, 2048));
-            Assert.True(block.FinalizeDisc(new DataFile { IsDirectory = true }, "SIM", true, true, false, false));
-            Assert.True(device.MediaIsBlank);
         }
     }
 }

@@ -48,7 +48,7 @@ namespace SolteLin.Burner.Tests
 
             var rolledBack = archive.PrepareLayout(device, false);
             var firstPart = Paths(rolledBack.Content).ToList();
-            Assert.InRange(firstPart.Count, 1, 6);
+            Assert.Equal(3, firstPart.Count); // index.txt, doc1, doc2
             Assert.True(archive.RollbackLayout(rolledBack));
             Assert.Equal("/index.txt>/index_1.txt", renamed.Single());
 
@@ -58,6 +58,7 @@ namespace SolteLin.Burner.Tests
                 var layout = archive.PrepareLayout(device, false);
                 if (disc == 0) Assert.Equal(firstPart, Paths(layout.Content));
                 Assert.Equal("/index_1.txt", Paths(layout.Footer).Single());
+                layout.SetFooter(Folder("", Item("part.txt", 10)));
                 layout.VolumeLabel = "PART" + disc;
                 var completed = new List<string>();
                 int progressed = 0;
@@ -72,7 +73,8 @@ namespace SolteLin.Burner.Tests
                 var written = Paths(layout.ContentOnDisc).ToList();
                 Assert.Equal(completed, written);
                 Assert.Equal(completed.Count, progressed);
-                onDiscs.AddRange(written.Where(p => p != "/index_1.txt"));
+                Assert.Equal("/part.txt", written.Last());
+                onDiscs.AddRange(written.SkipLast(1));
                 Assert.True(archive.CommitLayout(layout));
                 device.Eject(true);
                 device.Eject(false);
