@@ -1,5 +1,6 @@
 // Stand-in for the SolteLin Burner engine (libSolteLinBurnerNative), not the engine itself:
-// BlockDevice writes whole blocks as one open data track on the simulated disc, and finalizes it
+// BlockDevice writes whole blocks at its write address: over the tracks of a rewritable disc, else
+// on one open data track, zeros filling the blocks it skips; it finalizes them
 // with a plain image manifest (datadisc.h) that points at the files where they were written.
 #include "datadisc.h"
 
@@ -31,6 +32,22 @@ void close_track(void* p, Disc& d)
     save_disc(d);
 }
 
+// Writes blocks at lba over the tracks there; the open track, the last one, grows to hold them.
+bool write_blocks(void* p, Disc& d, int32_t lba, const uint8_t* data, int32_t blocks)
+{
+    for (Track& t : d.tracks) {
+        bool open = &t == &d.tracks.back() && t.number == get_int(p, "track");
+        int32_t n = open ? blocks : std::min(blocks, t.start + t.blocks - lba);
+        if (lba < t.start || n <= 0) continue;
+        if (t.audio) return fail(p, FacBlockDevice, IncompatibleMedia, "cannot write data blocks over an audio track");
+        if (!stub::write_file_at(track_file(d, t.number), int64_t(lba - t.start) * BlockBytes, data, size_t(n) * BlockBytes))
+            return fail(p, FacDevice, DeviceWriteProtected, "cannot write " + track_file(d, t.number));
+        if (open) t.blocks = std::max(t.blocks, lba - t.start + n), t.closed = false;
+        lba += n, data += size_t(n) * BlockBytes, blocks -= n;
+    }
+    return true;
+}
+
 } // namespace
 
 STUB_EXPORT void* CreateBlockDevice() { return make("BlockDevice"); }
@@ -46,7 +63,14 @@ STUB_EXPORT int32_t BlockDevice_open(void* p, int32_t flags, int32_t startLba)
     if (!d.present()) return fail(p, FacBlockDevice, MediumNotPresent, "no disc in the drive");
     if (d.closed || d.rom())
         return fail(p, FacBlockDevice, IncompatibleMedia, "the disc is closed or cannot be written");
-    set_int(p, "writeAddress", startLba < 0 ? next_writable(d) : startLba);
+    int32_t at = startLba < 0 ? next_writable(d) : startLba;
+    if (at < next_writable(d) && !profile_rewritable(d.profile))
+        return fail(p, FacBlockDevice, InvalidParameters, "start address " + std::to_string(at) + " is below the next writable address "
+                    + std::to_string(next_writable(d)) + " of a write-once disc");
+    if (startLba >= profile_capacity(d.profile))
+        return fail(p, FacBlockDevice, InvalidParameters, "start address " + std::to_string(at) + " is past the disc's capacity of "
+                    + std::to_string(profile_capacity(d.profile)) + " blocks");
+    set_int(p, "writeAddress", at);
     set_int(p, "open", 1);
     set_int(p, "isFinalized", 0);
     return ok(p);
@@ -59,18 +83,16 @@ STUB_EXPORT int32_t BlockDevice_write(void* p, const uint8_t* data, uint32_t len
     if (!opened(p, d)) return false;
     if (!data || !length) return fail(p, FacBlockDevice, InvalidParameters, "no data to write");
     if (length % BlockBytes) return fail(p, FacBlockDevice, InvalidBlockSize, "the data is no whole number of blocks");
-    int32_t blocks = int32_t(length / BlockBytes), n = int32_t(get_int(p, "track"));
-    if (!n || d.tracks.empty() || d.tracks.back().number != n) {
-        if (!(n = append_track(d, p, false, data, length, BlockBytes, false, false))) return false;
-        set_int(p, "track", n);
-    } else if (blocks > free_blocks(d)) {
-        return fail(p, FacDevice, DeviceEndOfUserArea, "the data does not fit on the disc");
-    } else if (!stub::append_file(track_file(d, n), data, length)) {
-        return fail(p, FacDevice, DeviceWriteProtected, "cannot write " + track_file(d, n));
-    } else {
-        d.tracks.back().blocks += blocks;
+    int32_t blocks = int32_t(length / BlockBytes), at = int32_t(get_int(p, "writeAddress")), n = int32_t(get_int(p, "track"));
+    if (at + blocks > next_writable(d)) {
+        if (at - next_writable(d) + blocks > free_blocks(d))
+            return fail(p, FacDevice, DeviceEndOfUserArea, "the data does not fit on the disc");
+        if (!n || d.tracks.empty() || d.tracks.back().number != n) {
+            if (!(n = append_track(d, p, false, data, 0, BlockBytes, false, false))) return false;
+            set_int(p, "track", n);
+        }
     }
-    d.tracks.back().closed = false;
+    if (!write_blocks(p, d, at, data, blocks)) return false;
     save_disc(d);
     set_int(p, "writeAddress", get_int(p, "writeAddress") + blocks);
     return ok(p);

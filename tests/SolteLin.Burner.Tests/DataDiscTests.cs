@@ -275,6 +275,28 @@ namespace SolteLin.Burner.Tests
         }
 
         [Fact]
+        public void BlockDeviceWritesAtItsStartAddress()
+        {
+            Drives.Reset();
+            Drives.WriteDisc(0, "DvdPlusRw", false, (1, false, Pattern(4 * 2048, 3)));
+            using var engine = new Engine();
+            using var device = Recorder(engine);
+            byte[] data = Pattern(2048, 7);
+            using var block = new BlockDevice { Device = device };
+            Assert.True(block.Open(BlockDeviceOpenFlags.Write, 20));
+            Assert.True(block.Write(data, 0, 2048));
+            Assert.Equal(21, block.WriteAddress);
+            Assert.True(block.Open(BlockDeviceOpenFlags.Write, 1));
+            Assert.True(block.Write(data, 0, 2048));
+            Assert.True(block.Close());
+            var buffer = new TrackBuffer(2048, 2);
+            Assert.True(device.ReadData(buffer, 19, 2));
+            Assert.Equal(new byte[2048].Concat(data), buffer.Buffer);
+            Assert.True(device.ReadData(buffer, 0, 2));
+            Assert.Equal(Pattern(2048, 3).Concat(data), buffer.Buffer);
+        }
+
+        [Fact]
         public void BlockDeviceErrors()
         {
             Drives.Reset();
@@ -286,6 +308,9 @@ namespace SolteLin.Burner.Tests
             Failed(block.Write(new byte[2048], 0, 2048), block.Error, (int)BlockDeviceError.CommandSequence, ErrorFacility.BlockDevice);
             Assert.True(block.Open());
             Failed(block.Write(new byte[100], 0, 100), block.Error, (int)BlockDeviceError.InvalidBlockSize, ErrorFacility.BlockDevice);
+            Failed(block.Open(BlockDeviceOpenFlags.Write, 2295104), block.Error, (int)BlockDeviceError.InvalidParameters, ErrorFacility.BlockDevice);
+            Drives.WriteDisc(0, "DvdPlusR", false, (1, false, new byte[2048]));
+            Failed(block.Open(BlockDeviceOpenFlags.Write, 0), block.Error, (int)BlockDeviceError.InvalidParameters, ErrorFacility.BlockDevice);
         }
     }
 }
