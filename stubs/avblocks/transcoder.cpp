@@ -1,6 +1,7 @@
 // Stand-in for the AVBlocks engine (libSolteLinAVBlocksNative.so), not the engine: a plain transcoder
 // without codecs. Output j takes the bytes of input min(j, inputs - 1): written to its file or stream,
-// or queued as samples for Pull. Opening needs AllowDemoMode (the stand-in is never licensed).
+// or queued as samples for Pull. Opening needs AllowDemoMode (the stand-in is never licensed), and
+// demo mode processes at most 60 seconds of media time.
 #include "avblocks.h"
 #include <cstring>
 
@@ -24,6 +25,13 @@ static int32_t byte_rate(const StreamInfo* si)
 }
 
 static bool has_source(const MediaSocket* s) { return !s->file.empty() || s->hasStream; }
+
+const double DemoSeconds = 60;
+static bool demo_limit(Error& e)
+{
+    return e.fail(FacAVBlocks, ErrUnlicensedFeature, "Demo mode processes at most 60 seconds of media",
+                  "Set a licence to process more", "Transcoder");
+}
 
 Transcoder::~Transcoder() { close(); }
 
@@ -135,7 +143,8 @@ bool Transcoder::run()
         if (!src.open(*s, error)) return false;
         const Probe& p = ins[i].probe;
         double total = p.info ? p.info->duration : 0;
-        size_t done = 0;
+        size_t done = 0, limit = p.byteRate > 0 ? p.dataStart + size_t(DemoSeconds * p.byteRate)
+                              : total > DemoSeconds && src.size > 0 ? size_t(src.size * DemoSeconds / total) : SIZE_MAX;
         auto now = [&]() {
             if (p.byteRate > 0) return double(done > p.dataStart ? done - p.dataStart : 0) / p.byteRate;
             return src.size > 0 ? total * done / src.size : 0.0;
@@ -151,6 +160,8 @@ bool Transcoder::run()
             else got = src.read(buf.data(), int32_t(buf.size()));
             if (got < 0) { src.close(); return error.fail(FacCodec, CodecStreamRead, "Cannot read the input", s->file, "Stream"); }
             if (got == 0) break;
+            if (done >= limit) { src.close(); return demo_limit(error); }
+            got = int32_t(std::min(size_t(got), limit - done));
             Chunk c;
             c.data.assign(buf.begin(), buf.begin() + got);
             c.flags = SampleKeyFrame;
@@ -186,6 +197,7 @@ bool Transcoder::push(int32_t index, MediaSample* sample)
     c.start = sample->startTime; c.end = sample->endTime;
     c.flags = sample->flags; c.pictureType = sample->pictureType;
     if (c.start < 0) chunk_times(c, in.bytes, in.probe.byteRate);
+    if (c.start >= DemoSeconds) return demo_limit(error);
     in.bytes += c.data.size();
     return deliver(index, std::move(c));
 }

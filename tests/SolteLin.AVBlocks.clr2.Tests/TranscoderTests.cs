@@ -82,6 +82,30 @@ namespace SolteLin.AVBlocks.Tests
         }
 
         [Fact]
+        public void DemoModeStopsAtSixtySeconds()
+        {
+            using (TempFolder tmp = new TempFolder())
+            {
+                byte[] wav = Wav.Make(1, 1000, 90 * 2000);   // 90 seconds of 2000 bytes
+                using (Transcoder t = Make(new MediaSocket { File = tmp.File("in.wav", wav) }, new MediaSocket { File = tmp.File("out.wav") }))
+                {
+                    Assert.True(t.Open());
+                    Assert.False(t.Run());
+                    Assert.Equal(new object[] { ErrorFacility.AVBlocks, (int)AVBlocksError.UnlicensedFeature }, new object[] { t.Error.Facility, t.Error.Code });
+                    Assert.Contains("60 seconds", t.Error.Message);
+                }
+                Assert.Equal(wav.Take(wav.Length - 30 * 2000), File.ReadAllBytes(tmp.File("out.wav")));
+            }
+            using (Transcoder t = Make(PinSocket(), new MediaSocket()))
+            {
+                Assert.True(t.Open());
+                Assert.True(t.Push(0, new MediaSample { Buffer = new MediaBuffer(new byte[] { 1 }), StartTime = 59.9 }));
+                Assert.False(t.Push(0, new MediaSample { Buffer = new MediaBuffer(new byte[] { 2 }), StartTime = 60 }));
+                Assert.Equal((int)AVBlocksError.UnlicensedFeature, t.Error.Code);
+            }
+        }
+
+        [Fact]
         public void OpenFailsUnlicensedMissingInputNoOutput()
         {
             using (TempFolder tmp = new TempFolder())

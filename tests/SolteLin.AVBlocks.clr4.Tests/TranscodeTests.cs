@@ -205,6 +205,21 @@ namespace SolteLin.AVBlocks.Tests
         }
 
         [Fact]
+        public void Transcode_DemoModeStopsAtSixtySeconds()
+        {
+            string wav = WavFile(90 * 16000), outFile = Path.Combine(dir, "out.wav");
+            using (var t = NewTranscoder(new MediaSocket { File = wav }, new MediaSocket { File = outFile }))
+            {
+                Assert.True(t.Open());
+                Assert.False(t.Run());
+                Assert.Equal((ErrorFacility.AVBlocks, (int)AVBlocksError.UnlicensedFeature), (t.Error.Facility, t.Error.Code));
+                Assert.Contains("60 seconds", t.Error.Message);
+            }
+            byte[] input = File.ReadAllBytes(wav);
+            Assert.Equal(input.Take(input.Length - 30 * 16000), File.ReadAllBytes(outFile));
+        }
+
+        [Fact]
         public void Transcoder_PushPullAndEndOfStream()
         {
             byte[] data = Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray();
