@@ -92,7 +92,6 @@ bool append_file(const std::string& path, const void* data, size_t size) { retur
 
 bool write_file_at(const std::string& path, int64_t offset, const void* data, size_t size)
 {
-    if (!std::ifstream(path) && !append_file(path, "", 0)) return false;
     std::fstream f(path, std::ios::binary | std::ios::in | std::ios::out);
     f.seekp(offset);
     f.write(static_cast<const char*>(data), size);

@@ -57,7 +57,7 @@ bool stream_write(const StreamCallback& s, const uint8_t* data, size_t size);
 bool read_file(const std::string& path, std::vector<uint8_t>& out);
 bool write_file(const std::string& path, const void* data, size_t size);
 bool append_file(const std::string& path, const void* data, size_t size);
-// Writes at offset, creating the file; a gap before offset reads back as zeros.
+// Writes at offset in an existing file; a gap past its end reads back as zeros.
 bool write_file_at(const std::string& path, int64_t offset, const void* data, size_t size);
 
 } // namespace stub
