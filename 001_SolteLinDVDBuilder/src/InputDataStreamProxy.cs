@@ -201,8 +201,9 @@ namespace SolteLin.DVDBuilder
             {
                 stream.Dispose();
                 stream = null;
-                gcHandle.Free();
             }
+            if (gcHandle.IsAllocated)
+                gcHandle.Free();
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -213,7 +214,9 @@ namespace SolteLin.DVDBuilder.Tests
                     Assert.True(recorder.Stop());
                 }
 
-                Assert.Equal(new[] { 1.0, 2.0 }, recorder.GetTitles(0).Select(title => title.Duration));
+                IList<Title> titles = recorder.GetTitles(0);
+                Assert.Empty(recorder.GetTitles(1));   // no second device: the first device's titles stay
+                Assert.Equal(new[] { 1.0, 2.0 }, titles.Select(title => title.Duration));
                 Assert.Equal(4700000000L - 2250000, recorder.GetMediaFreeSpace(0));
                 Assert.Equal(4700000000L - 2250000, recorder.MediaFreeSpace);
             }

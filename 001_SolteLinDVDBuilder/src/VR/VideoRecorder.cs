@@ -209,7 +209,7 @@ namespace SolteLin.DVDBuilder.VR
         // Fills up the _titles list.
         private void FillTitles(int deviceIndex)
         {
-            _titles.Clear();
+            _titles = new List<Title>();
 
             IntPtr nativeTitles = Native.VideoRecorder_titles(_nativeRef, deviceIndex);
             if (IntPtr.Zero == nativeTitles)
