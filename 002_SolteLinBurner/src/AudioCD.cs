@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SolteLin.Burner
 {
@@ -406,7 +407,7 @@ namespace SolteLin.Burner
                 }
                 else
                 {
-                    return audioInputs[errorIdx];
+                    return audioInputs.Where(ai => ai != null).ElementAt(errorIdx); // the native list holds no nulls
                 }
             }
         }

@@ -33,6 +33,7 @@ namespace SolteLin.Burner
             AudioInput input = new AudioInput();
             input.StartFrame = this.StartFrame;
             input.EndFrame = this.EndFrame;
+            input.FullLength = this.FullLength;
             input.FilePath = this.FilePath;
             input.ForceMinTrackLength = this.ForceMinTrackLength;
             input.Storage = this.Storage;

@@ -92,6 +92,7 @@ namespace SolteLin.Burner
 
 			this.CopyTracksFromNative(nativeCDSession);
 			this.CopyRawPointsFromNative(nativeCDSession);
+			this.CopyNextSessionFromNative(nativeCDSession);
 		
 			return true;
 		}
@@ -154,7 +155,7 @@ namespace SolteLin.Burner
 			this._rawPoints[rawPoint] = rawTocTrack;
 		}
 
-		private void CopyNextSessionFromNative(IntPtr nativeCDSession, RawPoint rawPoint)
+		private void CopyNextSessionFromNative(IntPtr nativeCDSession)
 		{
 			if (IntPtr.Zero == nativeCDSession) {
 				return;
@@ -183,6 +184,7 @@ namespace SolteLin.Burner
 
 			this.CopyTracksToNative(nativeCDSession);
 			this.CopyRawPointsToNative(nativeCDSession);
+			this.CopyNextSessionToNative(nativeCDSession);
 			return true;
 		}
 
@@ -249,7 +251,7 @@ namespace SolteLin.Burner
 			NativeAPI.RawTocTrack_release(nativeRawPoint);
 		}
 
-		private void CopyNextSessionToNative(IntPtr nativeCDSession, RawPoint rawPoint)
+		private void CopyNextSessionToNative(IntPtr nativeCDSession)
 		{
 			if (IntPtr.Zero == nativeCDSession) {
 				return;

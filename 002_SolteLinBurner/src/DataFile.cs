@@ -166,7 +166,7 @@ namespace SolteLin.Burner
             DataFile df = null;
 
             string path = relativePath;
-            char c = path[0];
+            char c = path.Length > 0 ? path[0] : '\0';
             if ('/' != c)
                 return df;
 

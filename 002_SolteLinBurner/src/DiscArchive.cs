@@ -6,7 +6,7 @@ namespace SolteLin.Burner
 	/// <summary>
 	/// Defines a container for files on an optical media device.
 	/// </summary>
-	public class DiscArchive
+	public class DiscArchive : IDisposable
 	{
 		/// <summary>
 		/// Internal native reference.

@@ -141,7 +141,10 @@ namespace SolteLin.Burner
                 return null;
             }
 
-            return new Engine() { NativeRef = nativeEngine };
+            Engine engine = new Engine();
+            NativeAPI.Engine_release(engine.NativeRef);
+            engine.NativeRef = nativeEngine;
+            return engine;
         }
 
         /// <summary>

@@ -498,7 +498,8 @@ STUB_EXPORT int32_t Device_detectTrackType(void* p, int32_t lba, int32_t blocksT
     return t->audio ? Audio : Mode1;
 }
 
-// A session's layout: its tracks (index 1 at the track start with an index scan) and the MCN.
+// A session's layout: its tracks (index 1 at the track start with an index scan), the MCN and, as its
+// next session, the layout of the session after it.
 STUB_EXPORT void* Device_readCDSessionLayout(void* p, uint8_t session, int32_t indexScan, int32_t fastScan, int32_t fastScanBlocks)
 {
     Disc d;
@@ -523,6 +524,11 @@ STUB_EXPORT void* Device_readCDSessionLayout(void* p, uint8_t session, int32_t i
     set_int(s, "type", audio ? 0 : 1); // SessionType Cdda / CdRom
     std::vector<uint8_t> mcn;
     if (stub::read_file(disc_file(d, "mcn"), mcn)) set_str8(s, "mcn", std::string(mcn.begin(), mcn.end()));
+    if (session < session_count(d)) {
+        void* next = Device_readCDSessionLayout(p, uint8_t(session + 1), indexScan, fastScan, fastScanBlocks);
+        set_obj(s, "nextSession", next);
+        stub::ref_release(next);
+    }
     return s;
 }
 

@@ -53,6 +53,7 @@ namespace SolteLin.Burner.Tests
             cd.AudioInputs.Add(fromStream);
 
             Assert.Equal(350, cd.GetInputLength(fromStream));
+            Assert.Equal(350, ((AudioInput)new AudioInput { FullLength = 350 }.Clone()).FullLength);
             Assert.Equal(150 + 400 + 350, cd.SessionLength);
             var session = cd.CreateCDSession();
             Assert.Equal(new[] { 150, 550 }, session.Tracks.Select(t => t.Start));

@@ -34,7 +34,7 @@ namespace SolteLin.Burner.Tests
             engine.Initialize();
             using var devices = engine.CreateDeviceEnumerator();
             using var device = devices.CreateDevice(0);
-            var archive = new DiscArchive();
+            using var archive = new DiscArchive();
             var content = Folder("", Item("index.txt", 300), Folder("docs", Enumerable.Range(1, 6).Select(i => Item("doc" + i + ".bin", 30000)).ToArray()));
             archive.Content = content;
             archive.Footer = Folder("", Item("index.txt", 500));
@@ -82,7 +82,6 @@ namespace SolteLin.Burner.Tests
             }
             Assert.True(added.Count > 7);
             Assert.Equal(Paths(content).OrderBy(p => p), onDiscs.OrderBy(p => p));
-            archive.Dispose();
         }
 
         [Fact]
