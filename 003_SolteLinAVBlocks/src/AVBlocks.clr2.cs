@@ -86,7 +86,6 @@ namespace SolteLin.AVBlocks
 			set
 			{
 				this.SetData(this.dataOffset, value);
-				dataSize = value;
 			}
 		}
 

@@ -47,6 +47,7 @@ namespace SolteLin.AVBlocks
             {
                 System.IntPtr nativeStreamInfo = this.StreamInfo.ToNative();
                 Native.MediaPin_setStreamInfo(nativePin, nativeStreamInfo);
+                Native.Reference_release(nativeStreamInfo);
             }
 
             return nativePin;

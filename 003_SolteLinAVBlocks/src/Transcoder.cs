@@ -349,6 +349,8 @@ namespace SolteLin.AVBlocks
                     Native.MediaSample_setBuffer(nativeSample, nativeBuffer);
                     Native.Reference_release(nativeBuffer);
                 }
+                else
+                    Native.MediaSample_setBuffer(nativeSample, IntPtr.Zero);
 
                 result = Native.Transcoder_push(nativeRef, inputIndex, nativeSample);
 
@@ -380,6 +382,8 @@ namespace SolteLin.AVBlocks
                     IntPtr nativeBuffer = inputSample.UnmanagedBuffer.NativeRef;
                     Native.MediaSample_setBuffer(nativeSample, nativeBuffer);
                 }
+                else
+                    Native.MediaSample_setBuffer(nativeSample, IntPtr.Zero);
 
                 result = Native.Transcoder_push(nativeRef, inputIndex, nativeSample);
 

@@ -104,7 +104,10 @@ namespace SolteLin.AVBlocks
                     ((IImmutable)this.StreamInfo).Immutable = value;
                 }
 
-                ((IImmutable)this.Params).Immutable = value;
+                if (this.Params != null)
+                {
+                    ((IImmutable)this.Params).Immutable = value;
+                }
 
                 this.Immutable = value;
             }
@@ -131,6 +134,7 @@ namespace SolteLin.AVBlocks
             {
                 IntPtr nativeStreamInfo = this.StreamInfo.ToNative();
                 Native.MediaPin_setStreamInfo(mediaPin, nativeStreamInfo);
+                Native.Reference_release(nativeStreamInfo);
             }
 
             return mediaPin;

@@ -214,7 +214,7 @@ namespace SolteLin.AVBlocks
                 socket.StreamType = sourceSocket.StreamType;
                 socket.File = sourceSocket.File;
                 socket.Stream = sourceSocket.Stream;
-                socket.Metadata = sourceSocket.Metadata;
+                socket.Metadata = sourceSocket.Metadata?.Clone() as Metadata;
             }
 
             return socket;
@@ -262,7 +262,10 @@ namespace SolteLin.AVBlocks
                 }
 
                 ((IImmutable)this.Pins).Immutable = value;
-                ((IImmutable)this.Params).Immutable = value;
+                if (this.Params != null)
+                {
+                    ((IImmutable)this.Params).Immutable = value;
+                }
 
                 this.Immutable = value;
             }

@@ -271,6 +271,10 @@ namespace SolteLin.AVBlocks
                     // The code above, 'Native.MediaSample_setBuffer(nativeSample, nb)', implicitly relies on the fact that 
                     // 'inputSample' object is alive. This is the case if the Push() method is called by client code.
                 }
+                else
+                {
+                    Native.MediaSample_setBuffer(nativeSample, IntPtr.Zero);
+                }
 
                 res = Native.Transcoder_push(nativeRef, inputIndex, nativeSample);
 

@@ -144,7 +144,8 @@ namespace SolteLin.AVBlocks.Tests
                 t.OnStatus += (sender, e) => status = e.Status;
                 Assert.True(t.Open());
                 Assert.True(t.Push(0, new MediaSample { Buffer = new MediaBuffer(new byte[] { 1, 2, 3 }) }));
-                Assert.True(t.Push(0, new MediaSample { Buffer = new MediaBuffer(new byte[] { 4, 5 }), StartTime = 7 }));
+                MediaBuffer tail = new MediaBuffer(new byte[] { 4, 5 }) { DataSize = 5 };   // past the bytes: not taken
+                Assert.True(t.Push(0, new MediaSample { Buffer = tail, StartTime = 7 }));
                 Assert.True(t.Stop(0));
                 Assert.False(t.Push(0, new MediaSample { Buffer = new MediaBuffer(new byte[] { 6 }) }));   // the input has ended
                 Assert.True(t.Flush());
@@ -192,12 +193,16 @@ namespace SolteLin.AVBlocks.Tests
                 Assert.True(buffer.SetData(0, 3));
                 Assert.True(t.PushUnmanaged(0, new MediaSample { UnmanagedBuffer = buffer }));
                 Assert.Equal(0, buffer.DataSize);
+                Assert.True(buffer.SetData(0, 3));   // filled again, but the next sample has no buffer
+                Assert.True(t.PushUnmanaged(0, new MediaSample()));
                 MediaSample s = new MediaSample();
                 int index;
                 Assert.True(t.PullUnmanaged(out index, s));
                 byte[] got = new byte[s.UnmanagedBuffer.DataSize];
                 Marshal.Copy(s.UnmanagedBuffer.DataPtr, got, 0, got.Length);
                 Assert.Equal(new byte[] { 9, 8, 7 }, got);
+                Assert.True(t.PullUnmanaged(out index, s));
+                Assert.Equal(0, s.UnmanagedBuffer.DataSize);
                 s.UnmanagedBuffer.Release();
             }
         }

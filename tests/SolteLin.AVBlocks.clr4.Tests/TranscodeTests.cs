@@ -234,6 +234,8 @@ namespace SolteLin.AVBlocks.Tests
             var unmanaged = new UnmanagedMediaBuffer(2000);
             unmanaged.Append(Marshal.UnsafeAddrOfPinnedArrayElement(data, 1000), 2000);
             Assert.True(t.PushUnmanaged(0, new MediaSample { UnmanagedBuffer = unmanaged }));
+            unmanaged.Append(Marshal.UnsafeAddrOfPinnedArrayElement(data, 0), 10);   // filled again, but the next sample has no buffer
+            Assert.True(t.PushUnmanaged(0, new MediaSample()));
             Assert.True(t.EndOfStream(0));
             Assert.False(t.Push(0, new MediaSample { Buffer = new MediaBuffer(data) }));
 
@@ -247,6 +249,8 @@ namespace SolteLin.AVBlocks.Tests
             var pulled = new byte[second.UnmanagedBuffer.DataSize];
             Marshal.Copy(second.UnmanagedBuffer.DataPtr, pulled, 0, pulled.Length);
             Assert.Equal(data.Skip(1000), pulled);
+            Assert.True(t.PullUnmanaged(out index, second));
+            Assert.Equal(0, second.UnmanagedBuffer.DataSize);
             Assert.False(t.Pull(out index, new MediaSample()));
             Assert.True(t.Flush());
             t.Close();
