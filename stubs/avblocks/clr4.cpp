@@ -1,5 +1,5 @@
 // Stand-in for the AVBlocks engine (libSolteLinAVBlocksNative.so), not the engine: the entry points only
-// the clr4 wrapper (004_SolteLinAVBlocks) calls. MediaInfo's socket model, end of stream and the
+// the clr4 wrapper (SolteLin.AVBlocks.clr4) calls. MediaInfo's socket model, end of stream and the
 // input-change callback of the Transcoder, video buffer sizes, VideoStreamInfo parameters, and the
 // hardware: one simulated encoder device, listed while its vendor's HwConfig switch is on.
 #include "avblocks.h"
