@@ -15,7 +15,7 @@ namespace avb {
 using stub::RefObject;
 using stub::StreamCallback;
 
-// Values of the wrapper's enums (003 enums.cs).
+// Values of the wrapper's enums (SolteLin.AVBlocks.clr2 enums.cs).
 enum Facility : int32_t { FacAVBlocks = 5, FacTranscoder = 6, FacCodec = 9 };
 enum : int32_t { ErrUnlicensedFeature = 9 }; // AVBlocksError
 enum : int32_t { // CodecError: the current codes (the AVBlocks, MediaInfo, Stream and Muxer ones are obsolete)

@@ -8,7 +8,7 @@ using namespace avb;
 
 namespace {
 
-// HwVendor, HwCodecType, HwEngine and HwApi values (004 HwEnums.cs)
+// HwVendor, HwCodecType, HwEngine and HwApi values (SolteLin.AVBlocks.clr4 HwEnums.cs)
 enum : int32_t { VendorNone = 0, VendorIntel = 1 };
 enum : int32_t { CodecH264Encoder = 1, EngineQuickSync = 1, ApiIntelMedia = 1 };
 enum : int32_t { ColorYV12 = 1, ColorNV12, ColorYUY2, ColorUYVY, ColorYUV411, ColorYUV420, ColorYUV422, ColorYUV444,
