@@ -184,14 +184,14 @@ namespace SolteLin.DVDBuilder.VR
             {
                 CheckDisposed();
 
-                return (long) Native.VideoRecorder_mediaFreeSpace(_nativeRef);
+                return Native.VideoRecorder_mediaFreeSpace(_nativeRef);
             }
         }
         public long GetMediaFreeSpace(int deviceIndex)
         {
             CheckDisposed();
 
-            return (long)Native.VideoRecorder_mediaFreeSpace2(_nativeRef, deviceIndex);
+            return Native.VideoRecorder_mediaFreeSpace2(_nativeRef, deviceIndex);
         }
 
         /// @included Current average bitrate.
@@ -201,7 +201,7 @@ namespace SolteLin.DVDBuilder.VR
             {
                 CheckDisposed();
 
-                return (int)Native.VideoRecorder_averageBitrate(_nativeRef);
+                return Native.VideoRecorder_averageBitrate(_nativeRef);
             }
         }
 
