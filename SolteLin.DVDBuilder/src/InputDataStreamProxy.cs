@@ -240,7 +240,7 @@ namespace SolteLin.DVDBuilder
         {
             if (_factory == null) 
                 return false;
-            // Convert filename from UTF8 bytes to string
+            // Convert filename from UTF-16 bytes to string
             string fileName = Util.GetStringFromNative(fileNameBytes);
             Stream stream = _factory.Create(fileName);
             if (stream == null)
