@@ -68,7 +68,7 @@ namespace SolteLin.AVBlocks
             {
                 MediaPin pin = new MediaPin();
 
-                pin.Connection = 0;
+                pin.Connection = PinConnection.Auto;
 
                 pin.StreamInfo = stream.Clone() as StreamInfo;
 
