@@ -52,8 +52,7 @@ namespace SolteLin.AVBlocks
             {
                 string coreDesc = Native.AVBlocksGetDescriptionString();
 
-                String coreType = System.String.Empty;
-                coreType = "CLR2";
+                String coreType = "CLR2";
                 
                 return String.Format("AVBlocks.NET {0}.{1}.{2} {3}, core: {4}",
                     MajorVersion, MinorVersion, PatchVersion, coreType, coreDesc);
