@@ -190,8 +190,7 @@ namespace SolteLin.AVBlocks
 			{
 				return false;
 			}
-			MediaType nativeMediaType = Native.StreamInfo_mediaType(nativeSi);
-			this.mediaType = nativeMediaType;
+			this.mediaType = Native.StreamInfo_mediaType(nativeSi);
 			
 			this.duration = Native.StreamInfo_duration(nativeSi);
 			this.id = Native.StreamInfo_ID(nativeSi);
