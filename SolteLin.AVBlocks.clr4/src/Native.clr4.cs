@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace SolteLin.AVBlocks
 {
-    // P/Invoke declarations that only the clr4 wrapper calls; the shared ones are in 003's Native.cs.
+    // P/Invoke declarations that only the clr4 wrapper calls; the shared ones are in clr2's Native.cs.
     internal static partial class Native
     {
         #region callbacks
