@@ -117,7 +117,7 @@ namespace SolteLin.AVBlocks
             if (IntPtr.Zero == nativeAsi)
                 return false;
 
-            if (MediaType.Audio != (MediaType)Native.StreamInfo_mediaType(nativeAsi))
+            if (MediaType.Audio != Native.StreamInfo_mediaType(nativeAsi))
                 return false;
 
 
@@ -144,7 +144,7 @@ namespace SolteLin.AVBlocks
             if (IntPtr.Zero == nativeAsi)
                 return false;
 
-            if (MediaType.Audio != (MediaType)Native.StreamInfo_mediaType(nativeAsi))
+            if (MediaType.Audio != Native.StreamInfo_mediaType(nativeAsi))
                 return false;
 
             bitsPerSample = Native.AudioStreamInfo_bitsPerSample(nativeAsi);
@@ -157,8 +157,8 @@ namespace SolteLin.AVBlocks
             duration = Native.StreamInfo_duration(nativeAsi);
             id = Native.StreamInfo_ID(nativeAsi);
             program = Native.StreamInfo_programNumber(nativeAsi);
-            streamType = (StreamType)Native.StreamInfo_streamType(nativeAsi);
-            streamSubType = (StreamSubType)Native.StreamInfo_streamSubType(nativeAsi);
+            streamType = Native.StreamInfo_streamType(nativeAsi);
+            streamSubType = Native.StreamInfo_streamSubType(nativeAsi);
             bitrate = Native.StreamInfo_bitrate(nativeAsi);
             bitrateMode = Native.StreamInfo_bitrateMode(nativeAsi);
             

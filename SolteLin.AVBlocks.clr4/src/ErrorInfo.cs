@@ -82,7 +82,7 @@ namespace SolteLin.AVBlocks
                 return false;
 
             Code = Native.ErrorInfo_code(nativeError);
-            Facility = (ErrorFacility)Native.ErrorInfo_facility(nativeError);
+            Facility = Native.ErrorInfo_facility(nativeError);
             Block = Native.ErrorInfo_blockString(nativeError);
             Hint = Native.ErrorInfo_hintString(nativeError);
             Message = Native.ErrorInfo_messageString(nativeError);

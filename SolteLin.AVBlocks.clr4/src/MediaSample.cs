@@ -111,8 +111,8 @@ namespace SolteLin.AVBlocks
         {
             StartTime = Native.MediaSample_startTime(nativeSample);
             EndTime = Native.MediaSample_endTime(nativeSample);
-            Flags = (MediaSampleFlags) Native.MediaSample_flags(nativeSample);
-            PictureType = (PictureType)Native.MediaSample_pictureType(nativeSample);
+            Flags = Native.MediaSample_flags(nativeSample);
+            PictureType = Native.MediaSample_pictureType(nativeSample);
         }
 
         /// <summary>
