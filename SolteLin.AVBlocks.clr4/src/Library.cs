@@ -68,8 +68,7 @@ namespace SolteLin.AVBlocks
             get
             {
                 var n = Native.AVBlocksGetDescriptionString();
-                string id = string.Empty;
-                id = "CLR4";
+                string id = "CLR4";
                 return string.Format("AVBlocks.NET {0}.{1}.{2} {3}, core: {4}",
                     MajorVersion, MinorVersion, PatchVersion, id, n);
             }

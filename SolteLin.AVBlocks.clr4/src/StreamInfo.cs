@@ -22,8 +22,7 @@ namespace SolteLin.AVBlocks
             if (IntPtr.Zero == nativeSi)
                 return false;
 
-            var mediaType = Native.StreamInfo_mediaType(nativeSi);
-            this.mediaType = mediaType;
+            this.mediaType = Native.StreamInfo_mediaType(nativeSi);
 
             this.duration = Native.StreamInfo_duration(nativeSi);
             this.id = Native.StreamInfo_ID(nativeSi);
