@@ -96,9 +96,9 @@ namespace SolteLin.AVBlocks
         private void CopyToNativeSockets(IList<MediaSocket> sockets, IntPtr nativeSockets)
         {
             Native.MediaSocketList_clear(nativeSockets);
-            foreach (var s in sockets)
+            foreach (var socket in sockets)
             {
-                var nativeSocket = s.ToNative();
+                var nativeSocket = socket.ToNative();
                 Native.MediaSocketList_add(nativeSockets, nativeSocket);
                 Native.Reference_release(nativeSocket);
             }            
@@ -111,11 +111,11 @@ namespace SolteLin.AVBlocks
             for (var i = 0; i < cnt; ++i )
             {
                 var pins = Native.MediaSocket_pins(Native.MediaSocketList_at(nativeSockets, i));
-                var pc = Native.MediaPinList_count(pins);
+                var pinCount = Native.MediaPinList_count(pins);
 
-                if (sockets[i].Pins.Count == pc)
+                if (sockets[i].Pins.Count == pinCount)
                 {
-                    for (var j = 0; j < pc; ++j)
+                    for (var j = 0; j < pinCount; ++j)
                     {
                         var pin = Native.MediaPinList_at(pins, j);
                         sockets[i].Pins[j].CopyFromNative(pin);
@@ -124,7 +124,7 @@ namespace SolteLin.AVBlocks
                 else
                 {
                     sockets[i].Pins.Clear();
-                    for (var j = 0; j < pc; ++j)
+                    for (var j = 0; j < pinCount; ++j)
                     {
                         var nativepin = Native.MediaPinList_at(pins, j);
                         sockets[i].Pins.Add(MediaPin.FromNative(nativepin));
@@ -143,16 +143,16 @@ namespace SolteLin.AVBlocks
         {
             CheckDisposed();
 
-            IntPtr x = Native.Transcoder_inputs(this.nativeRef);
-            IntPtr y = Native.Transcoder_outputs(this.nativeRef);
+            IntPtr nativeInputs = Native.Transcoder_inputs(this.nativeRef);
+            IntPtr nativeOutputs = Native.Transcoder_outputs(this.nativeRef);
 
-            CopyToNativeSockets(this.Inputs, x);
-            CopyToNativeSockets(this.Outputs, y);
+            CopyToNativeSockets(this.Inputs, nativeInputs);
+            CopyToNativeSockets(this.Outputs, nativeOutputs);
 
             bool ok = Native.Transcoder_open(nativeRef);
 
-            CopyFromNativeSockets(x, this.Inputs);
-            CopyFromNativeSockets(y, this.Outputs);
+            CopyFromNativeSockets(nativeInputs, this.Inputs);
+            CopyFromNativeSockets(nativeOutputs, this.Outputs);
 
             return ok;
         }
@@ -187,7 +187,7 @@ namespace SolteLin.AVBlocks
                 if (inputSample.Buffer != null)
                 {
                     // Create a native media buffer to wrap the managed buffer
-                    var nb = Native.AVBlocksCreateMediaBuffer(0);
+                    var nativeBuffer = Native.AVBlocksCreateMediaBuffer(0);
 
                     // Pin the managed buffer object in memory to prevent GC.
                     // Make sure the buffer is released after the push.
@@ -197,12 +197,12 @@ namespace SolteLin.AVBlocks
                     IntPtr pinnedPayload = Marshal.UnsafeAddrOfPinnedArrayElement(inputSample.Buffer.Start, inputSample.Buffer.DataOffset);
 
                     // Attach the pinned buffer to this memory area (external memory)
-                    Native.MediaBuffer_attach(nb, pinnedPayload, inputSample.Buffer.DataSize, true);
+                    Native.MediaBuffer_attach(nativeBuffer, pinnedPayload, inputSample.Buffer.DataSize, true);
 
-                    Native.MediaSample_setBuffer(nativeSample, nb);
+                    Native.MediaSample_setBuffer(nativeSample, nativeBuffer);
 
                     // Release our reference to the native buffer
-                    Native.Reference_release(nb);
+                    Native.Reference_release(nativeBuffer);
                 }
                 else
                 {
@@ -263,12 +263,12 @@ namespace SolteLin.AVBlocks
                 if (inputSample.UnmanagedBuffer != null && inputSample.UnmanagedBuffer.DataSize > 0)
                 {
                     // the Native.MediaBuffer attached to our managed sample 
-                    var nb = inputSample.UnmanagedBuffer.NativeRef;
+                    var nativeBuffer = inputSample.UnmanagedBuffer.NativeRef;
                     // give it to the Native.Sample
-                    Native.MediaSample_setBuffer(nativeSample, nb);
+                    Native.MediaSample_setBuffer(nativeSample, nativeBuffer);
 
 
-                    // The code above, 'Native.MediaSample_setBuffer(nativeSample, nb)', implicitly relies on the fact that 
+                    // The code above, 'Native.MediaSample_setBuffer(nativeSample, nativeBuffer)', implicitly relies on the fact that 
                     // 'inputSample' object is alive. This is the case if the Push() method is called by client code.
                 }
                 else
