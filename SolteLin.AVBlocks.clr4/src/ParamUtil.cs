@@ -7,22 +7,22 @@ namespace SolteLin.AVBlocks
     {
         internal static ParameterList CloneParameters(ParameterList paramList)
         {
-            var r = new ParameterList();
+            var clone = new ParameterList();
 
             foreach (KeyValuePair<string, object> p in paramList)
             {
                 ICloneable clonableParam = p.Value as ICloneable;
                 if (null != clonableParam)
                 {
-                    r.Add(p.Key, clonableParam.Clone());
+                    clone.Add(p.Key, clonableParam.Clone());
                 }
                 else
                 {
-                    r.Add(p.Key, p.Value);
+                    clone.Add(p.Key, p.Value);
                 }
             }
 
-            return r;
+            return clone;
         }
 
         internal static ParameterList FromNativeParameterList(IntPtr nativeList)
@@ -37,24 +37,24 @@ namespace SolteLin.AVBlocks
                 var nativeParam = Native.ParameterList_at(nativeList, i);
                 var nativeParamType = Native.Parameter_type(nativeParam);
                 
-                object o = null;
+                object value = null;
                 switch (nativeParamType)
                 { 
                 case Native.NativeParameterType.Float:
-                    o = Native.FloatParameter_value(nativeParam);
+                    value = Native.FloatParameter_value(nativeParam);
                     break;
                 case Native.NativeParameterType.String:
-                    o = Native.StringParameter_value_helper(nativeParam);
+                    value = Native.StringParameter_value_helper(nativeParam);
                     break;
                 case Native.NativeParameterType.Int: 
-                    o = Native.IntParameter_value(nativeParam);
+                    value = Native.IntParameter_value(nativeParam);
                     break;
                 }
                 
-                if (null != o)
+                if (null != value)
                 {
                     var name = Native.Parameter_name_helper(nativeParam);
-                    paramList.Add(name, o);
+                    paramList.Add(name, value);
                 }
             }
             
@@ -65,7 +65,7 @@ namespace SolteLin.AVBlocks
         {
             if (paramList == null) { return IntPtr.Zero; }
 
-            var IPtr = Native.AVBlocksCreateParameterList();
+            var nativeList = Native.AVBlocksCreateParameterList();
 
             foreach (KeyValuePair<string, object> p in paramList)
             {
@@ -82,9 +82,9 @@ namespace SolteLin.AVBlocks
                         {
                             MediaBuffer buffer = (MediaBuffer)p.Value;
                             nativeParam = Native.AVBlocksCreateMediaBufferParameter();
-                            var b = buffer.ToNative();
-                            Native.MediaBufferParameter_setBuffer(nativeParam, b);
-                            Native.Reference_release(b);
+                            var nativeBuffer = buffer.ToNative();
+                            Native.MediaBufferParameter_setBuffer(nativeParam, nativeBuffer);
+                            Native.Reference_release(nativeBuffer);
                         }
                         else if (p.Value is string)
                         {
@@ -105,9 +105,9 @@ namespace SolteLin.AVBlocks
                         {
                             VideoStreamInfo si = (VideoStreamInfo)p.Value;
                             nativeParam = Native.AVBlocksCreateVideoStreamInfoParameter();
-                            var s = si.ToNative();
-                            Native.VideoStreamInfoParameter_setVideoStreamInfo(nativeParam, s);
-                            Native.Reference_release(s);
+                            var nativeStreamInfo = si.ToNative();
+                            Native.VideoStreamInfoParameter_setVideoStreamInfo(nativeParam, nativeStreamInfo);
+                            Native.Reference_release(nativeStreamInfo);
                         }
                     }
                 }
@@ -118,12 +118,12 @@ namespace SolteLin.AVBlocks
                 if (IntPtr.Zero != nativeParam)
                 {
                     Native.Parameter_setName(nativeParam, p.Key);
-                    Native.ParameterList_add(IPtr, nativeParam);
+                    Native.ParameterList_add(nativeList, nativeParam);
                     Native.Reference_release(nativeParam);
                 }
             }
 
-            return IPtr;
+            return nativeList;
         }
 
         private static bool GetInteger(object param, out long integer)
