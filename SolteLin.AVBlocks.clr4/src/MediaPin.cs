@@ -147,9 +147,9 @@ namespace SolteLin.AVBlocks
                 return null;
             }
 
-            var socket = new MediaPin();
-            socket.CopyFromNative(nativePin);
-            return socket;
+            var pin = new MediaPin();
+            pin.CopyFromNative(nativePin);
+            return pin;
         }
 
         internal void CopyFromNative(IntPtr nativePin)
