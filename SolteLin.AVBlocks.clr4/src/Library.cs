@@ -67,10 +67,10 @@ namespace SolteLin.AVBlocks
         {
             get
             {
-                var n = Native.AVBlocksGetDescriptionString();
+                var core = Native.AVBlocksGetDescriptionString();
                 string id = "CLR4";
                 return string.Format("AVBlocks.NET {0}.{1}.{2} {3}, core: {4}",
-                    MajorVersion, MinorVersion, PatchVersion, id, n);
+                    MajorVersion, MinorVersion, PatchVersion, id, core);
             }
         }
 
