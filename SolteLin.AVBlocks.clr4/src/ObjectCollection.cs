@@ -90,13 +90,13 @@ namespace SolteLin.AVBlocks
             
             set
             {
-                foreach (T immutable in this.Items)
+                foreach (T item in this.Items)
                 {
-                    var v = immutable as IImmutable;
+                    var immutable = item as IImmutable;
 
-                    if (v != null)
+                    if (immutable != null)
                     {
-                        v.Immutable = value;
+                        immutable.Immutable = value;
                     }
                 }
 
