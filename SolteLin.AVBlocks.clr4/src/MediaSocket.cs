@@ -208,7 +208,7 @@ namespace SolteLin.AVBlocks
                 {
                     StreamInfo sourceStreamInfo = sourcePin.StreamInfo;
 
-                    socket.Pins.Add(new MediaPin { Connection = 0, StreamInfo = sourceStreamInfo.Clone() as StreamInfo });
+                    socket.Pins.Add(new MediaPin { Connection = PinConnection.Auto, StreamInfo = sourceStreamInfo.Clone() as StreamInfo });
                 }
 
                 socket.StreamType = sourceSocket.StreamType;
