@@ -4,7 +4,7 @@ using System.IO;
 namespace SolteLin.Burner
 {
     /// <summary>
-    /// <b>AudioInput</b> represents an audio source that can be used with GalriRio.net objects, 
+    /// <b>AudioInput</b> represents an audio source that can be used with SolteLin Burner objects, 
     /// such as <see cref='SolteLin.Burner.AudioCD'/>. It consists of PCM data, for example
     /// Wav data.  For Wav data the output should contain the 44 byte wav header.
     /// </summary>

@@ -4,7 +4,7 @@ namespace SolteLin.Burner
 {
     /// <summary>
     ///  CDFeatures stores the read and write capability of a given device.  These features
-    ///  are determined by GalriRio at the time of device enumeration and features are
+    ///  are determined by SolteLin Burner at the time of device enumeration and features are
     ///  not re-enumerated at the command of the user.  This means that devices that are
     ///  powered up after the application has started are not detected in device listings 
     ///  or devices that have been powered off.
