@@ -162,7 +162,7 @@ namespace SolteLin.Burner
         }
 
         /// <summary>
-        /// Initialize the Cyvevio Burn Engine.
+        /// Initialize the SolteLin Burner engine.
         /// </summary>
         public bool Initialize()
         {
@@ -171,7 +171,7 @@ namespace SolteLin.Burner
         }
 
         /// <summary>
-        /// Shutdown the Cyvevio Burn engine.
+        /// Shutdown the SolteLin Burner engine.
         /// </summary>
         public void Shutdown()
         {
