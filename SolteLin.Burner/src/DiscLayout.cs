@@ -335,14 +335,14 @@ namespace SolteLin.Burner
 
         private void OnNativeProgress(int dwPos, int dwAll, IntPtr context)
         {
-            EventHandler<DiscLayoutProgressEventArgs> transitors = OnProgress;
-            if (transitors != null)
+            EventHandler<DiscLayoutProgressEventArgs> handler = OnProgress;
+            if (handler != null)
             {
                 DiscLayoutProgressEventArgs args = new DiscLayoutProgressEventArgs();
                 args.Current = dwPos;
                 args.All = dwAll;
 
-                transitors(this, args);
+                handler(this, args);
 
 
             }
@@ -350,11 +350,11 @@ namespace SolteLin.Burner
 
         private bool OnNativeContinueWrite(IntPtr context)
         {
-            EventHandler<DiscLayoutContinueWriteEventArgs> transitors = OnContinueWrite;
-            if (transitors != null)
+            EventHandler<DiscLayoutContinueWriteEventArgs> handler = OnContinueWrite;
+            if (handler != null)
             {
                 DiscLayoutContinueWriteEventArgs args = new DiscLayoutContinueWriteEventArgs();
-                transitors(this, args);
+                handler(this, args);
 
                 return args.Continue;
             }
@@ -365,8 +365,8 @@ namespace SolteLin.Burner
 
         private void OnNativeFileErrorWithPath(string sourcePath, string layoutPath, IntPtr nativeError, IntPtr context)
         {
-            EventHandler<DiscLayoutFileErrorEventArgs> transitors = OnFileError;
-            if (transitors != null)
+            EventHandler<DiscLayoutFileErrorEventArgs> handler = OnFileError;
+            if (handler != null)
             {
                 ErrorInfo errorInfo = new ErrorInfo();
                 errorInfo.CopyFromNative(nativeError);
@@ -376,20 +376,20 @@ namespace SolteLin.Burner
                 args.LayoutPath = layoutPath;
                 args.Error = errorInfo;
 
-                transitors(this, args);
+                handler(this, args);
             }
         }
 
         private void OnNativeFileCompleteWithPath(string sourcePath, string layoutPath, IntPtr context)
         {
-            EventHandler<DiscLayoutFileEventArgs> transitors = OnFileComplete;
-            if (transitors != null)
+            EventHandler<DiscLayoutFileEventArgs> handler = OnFileComplete;
+            if (handler != null)
             {
                 DiscLayoutFileEventArgs args = new DiscLayoutFileEventArgs();
                 args.SourcePath = sourcePath;
                 args.LayoutPath = layoutPath;
 
-                transitors(this, args);
+                handler(this, args);
             }
         }
 

@@ -75,8 +75,8 @@ namespace SolteLin.Burner
             [MarshalAs(UnmanagedType.Bool)] bool arrival,
             IntPtr context)
         {
-            EventHandler<EngineDeviceChangeEventArgs> transitors = _onDeviceChange;
-            if (null != transitors)
+            EventHandler<EngineDeviceChangeEventArgs> handler = _onDeviceChange;
+            if (null != handler)
             {
 
                 EngineDeviceChangeEventArgs args = new EngineDeviceChangeEventArgs();
@@ -84,7 +84,7 @@ namespace SolteLin.Burner
                 args.DeviceIndex = deviceIndex;
                 args.DevicePath = devicePath;
 
-                transitors(this, args);
+                handler(this, args);
 
             }
         }
@@ -95,15 +95,15 @@ namespace SolteLin.Burner
             [MarshalAs(UnmanagedType.Bool)] bool arrival,
             IntPtr context)
         {
-            EventHandler<EngineMediaChangeEventArgs> transitors = _onMediaChange;
-            if (null != transitors)
+            EventHandler<EngineMediaChangeEventArgs> handler = _onMediaChange;
+            if (null != handler)
             {
                 EngineMediaChangeEventArgs args = new EngineMediaChangeEventArgs();
                 args.Arrival = arrival;
                 args.DeviceIndex = deviceIndex;
                 args.DevicePath = devicePath;
 
-                transitors(this, args);
+                handler(this, args);
             }
         }
 
