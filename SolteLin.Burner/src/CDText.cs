@@ -371,9 +371,9 @@ namespace SolteLin.Burner
 
 			if (0 < bufferSizeInBytes) {
 				gcHandle = GCHandle.Alloc(this._buffer, GCHandleType.Pinned);
-				IntPtr intPtr = Marshal.UnsafeAddrOfPinnedArrayElement(this._buffer, 0);
+				IntPtr nativeBuffer = Marshal.UnsafeAddrOfPinnedArrayElement(this._buffer, 0);
 
-				NativeAPI.CDText_setRawData(nativeCDText, intPtr, bufferSizeInBytes);
+				NativeAPI.CDText_setRawData(nativeCDText, nativeBuffer, bufferSizeInBytes);
 			}
 
 			if (gcHandle.IsAllocated) {

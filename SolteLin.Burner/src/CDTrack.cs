@@ -85,15 +85,15 @@ namespace SolteLin.Burner
 				return;
 			}
 
-			IntPtr intPtr = NativeAPI.CDTrack_indexes(nativeCDTrack);
+			IntPtr indexesPtr = NativeAPI.CDTrack_indexes(nativeCDTrack);
 
-			if (IntPtr.Zero == intPtr) {
+			if (IntPtr.Zero == indexesPtr) {
 				return;
 			}
 
-			int count = NativeAPI.CDIndexList_count(intPtr);
+			int count = NativeAPI.CDIndexList_count(indexesPtr);
 			for (int i = 0; i < count; i++) {
-				this._indexes.Add(NativeAPI.CDIndexList_at(intPtr, i));
+				this._indexes.Add(NativeAPI.CDIndexList_at(indexesPtr, i));
 			}
 		}
 
@@ -105,23 +105,23 @@ namespace SolteLin.Burner
 				return;
 			}
 
-			IntPtr intPtr = NativeAPI.CDTrack_modes(nativeCDTrack);
+			IntPtr modesPtr = NativeAPI.CDTrack_modes(nativeCDTrack);
 
-			if (IntPtr.Zero == intPtr) {
+			if (IntPtr.Zero == modesPtr) {
 				return;
 			}
 
-			int count = NativeAPI.CDModeList_count(intPtr);
+			int count = NativeAPI.CDModeList_count(modesPtr);
 			for (int i = 0; i < count; i++) {
-				IntPtr intPtr1 = NativeAPI.CDModeList_at(intPtr, i);
+				IntPtr nativeCDMode = NativeAPI.CDModeList_at(modesPtr, i);
 
-				if (IntPtr.Zero == intPtr1) {
+				if (IntPtr.Zero == nativeCDMode) {
 					continue;
 				}
 
 				CDMode cdMode = new CDMode();
-				cdMode.Position = NativeAPI.CDMode_pos(intPtr1);
-				cdMode.Type = NativeAPI.CDMode_type(intPtr1);
+				cdMode.Position = NativeAPI.CDMode_pos(nativeCDMode);
+				cdMode.Type = NativeAPI.CDMode_type(nativeCDMode);
 				this._cdModes.Add(cdMode);
 			}
 		}
