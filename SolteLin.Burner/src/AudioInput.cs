@@ -150,22 +150,22 @@ namespace SolteLin.Burner
 
         internal IntPtr ToNative()
         {
-            IntPtr nativeBuffer = NativeAPI.CreateAudioInput();
-            NativeAPI.AudioInput_setStartFrame(nativeBuffer, StartFrame);
-            NativeAPI.AudioInput_setEndFrame(nativeBuffer, EndFrame);
-            NativeAPI.AudioInput_setFilePath(nativeBuffer, FilePath);
-            NativeAPI.AudioInput_setFormat(nativeBuffer, AudioFormat);
-            NativeAPI.AudioInput_setStorageType(nativeBuffer, Storage);
-            NativeAPI.AudioInput_setForceMinTrackLength(nativeBuffer, ForceMinTrackLength);
-            NativeAPI.AudioInput_setFullLength(nativeBuffer, FullLength);
+            IntPtr nativeInput = NativeAPI.CreateAudioInput();
+            NativeAPI.AudioInput_setStartFrame(nativeInput, StartFrame);
+            NativeAPI.AudioInput_setEndFrame(nativeInput, EndFrame);
+            NativeAPI.AudioInput_setFilePath(nativeInput, FilePath);
+            NativeAPI.AudioInput_setFormat(nativeInput, AudioFormat);
+            NativeAPI.AudioInput_setStorageType(nativeInput, Storage);
+            NativeAPI.AudioInput_setForceMinTrackLength(nativeInput, ForceMinTrackLength);
+            NativeAPI.AudioInput_setFullLength(nativeInput, FullLength);
 
             if (Stream != null)
             {
                 _streamProxy = new StreamProxy(Stream);
-                NativeAPI.AudioInput_setStream(nativeBuffer, _streamProxy.NativeStreamCallback, IntPtr.Zero);
+                NativeAPI.AudioInput_setStream(nativeInput, _streamProxy.NativeStreamCallback, IntPtr.Zero);
             }
 
-            return nativeBuffer;
+            return nativeInput;
         }
 
         #endregion

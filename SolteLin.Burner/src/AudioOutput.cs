@@ -48,17 +48,17 @@ namespace SolteLin.Burner
 
         internal IntPtr ToNative()
         {
-            IntPtr nativeBuffer = NativeAPI.CreateAudioOutput();
-            NativeAPI.AudioOutput_setFilePath(nativeBuffer, FilePath);
-            NativeAPI.AudioOutput_setStorageType(nativeBuffer, Storage);
+            IntPtr nativeOutput = NativeAPI.CreateAudioOutput();
+            NativeAPI.AudioOutput_setFilePath(nativeOutput, FilePath);
+            NativeAPI.AudioOutput_setStorageType(nativeOutput, Storage);
 
             if (Stream != null)
             {
                 _streamProxy = new StreamProxy(Stream);
-                NativeAPI.AudioOutput_setStream(nativeBuffer, _streamProxy.NativeStreamCallback, IntPtr.Zero);
+                NativeAPI.AudioOutput_setStream(nativeOutput, _streamProxy.NativeStreamCallback, IntPtr.Zero);
             }
 
-            return nativeBuffer;
+            return nativeOutput;
         }
 
         #endregion
