@@ -397,14 +397,14 @@ namespace SolteLin.Burner
 			if (null != root)
 			{
 				// find the file in the archive contents:
-				DataFile textFile = root.Find(originalLayoutPath);
-				if (null != textFile)
+				DataFile dataFile = root.Find(originalLayoutPath);
+				if (null != dataFile)
 				{
 					int lastSlash = newLayoutPath.LastIndexOfAny(new char[] { '/', '\\' });
 					if (-1 != lastSlash)
 					{
 						string newLongFilename = newLayoutPath.Substring(lastSlash + 1);
-						textFile.LongFilename = newLongFilename;
+						dataFile.LongFilename = newLongFilename;
 					}
 
 					return true;
