@@ -10,8 +10,7 @@ namespace SolteLin.Burner
 
         internal IntPtr CreateNative()
         {
-            IntPtr native = IntPtr.Zero;
-            return native;
+            return IntPtr.Zero;
         }
     }
 

@@ -163,19 +163,16 @@ namespace SolteLin.Burner
 
         public DataFile Find(string relativePath, bool caseSensitive)
         {
-            DataFile df = null;
-
-            string path = relativePath;
-            char c = path.Length > 0 ? path[0] : '\0';
+            char c = relativePath.Length > 0 ? relativePath[0] : '\0';
             if ('/' != c)
-                return df;
+                return null;
 
-            int length = path.Length;
-            int i = path.IndexOf("/", 1);
+            int length = relativePath.Length;
+            int i = relativePath.IndexOf("/", 1);
             if (-1 == i)
                 i = length;
 
-            string name = path.Substring(1, i - 1);
+            string name = relativePath.Substring(1, i - 1);
 
             foreach (DataFile child in this.Children)
             {
@@ -191,7 +188,7 @@ namespace SolteLin.Burner
                 }
             }
 
-            return df;
+            return null;
         }
     }
 }

@@ -26,8 +26,7 @@ namespace SolteLin.Burner
 			if (null == item)
 				throw new NullReferenceException();
 
-			DataFile parent = item.Parent;
-			if (null != parent)
+			if (null != item.Parent)
 				return false;
 
 			_files.Add(item);

@@ -117,9 +117,8 @@ namespace SolteLin.Burner
             get
             {
                 CheckDisposed();
-                DataFile layout = null;
                 IntPtr nativeLayout = NativeAPI.VideoDVD_copyImageLayout(_nativeRef);
-                layout = DataFile.FromNative(nativeLayout);
+                DataFile layout = DataFile.FromNative(nativeLayout);
                 NativeAPI.DataFile_release(nativeLayout);
                 return layout;
             }
