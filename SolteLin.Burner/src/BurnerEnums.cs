@@ -576,7 +576,7 @@ namespace SolteLin.Burner
 
     public struct Speed1xKB
     {
-        public const double CD  = (double)44.1 * 2 * 2; //176.4 KB/s
+        public const double CD  = 44.1 * 2 * 2; //176.4 KB/s
         public const double DVD = 1385;
         public const double BD  = 4496;
     }
