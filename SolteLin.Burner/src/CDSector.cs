@@ -49,16 +49,16 @@ namespace SolteLin.Burner
         {
             switch (tt)
             {
-                case TrackType.Audio: { return 2352; }
-                case TrackType.Mode0: { return 2336; }
-                case TrackType.Mode1: { return 2048; }
-                case TrackType.Mode2Form1: { return 2336; }
-                case TrackType.Mode2Form1Xa: { return 2048; }
-                case TrackType.Mode2Form1XaRaw: { return 2056; }
-                case TrackType.Mode2Form2: { return 2336; }
-                case TrackType.Mode2Formless: { return 2336; }
-                case TrackType.Mode2Mixed: { return 2336; }
-                case TrackType.ModeRaw: { return 2448; }
+                case TrackType.Audio: { return (int)BlockSize.Cdda; }
+                case TrackType.Mode0: { return (int)BlockSize.CdRomMode0; }
+                case TrackType.Mode1: { return (int)BlockSize.CdRom; }
+                case TrackType.Mode2Form1: { return (int)BlockSize.CdRomMode2Form1; }
+                case TrackType.Mode2Form1Xa: { return (int)BlockSize.CdRomMode2Form1Xa; }
+                case TrackType.Mode2Form1XaRaw: { return (int)BlockSize.CdRomMode2Form1XaRaw; }
+                case TrackType.Mode2Form2: { return (int)BlockSize.CdRomMode2Form2; }
+                case TrackType.Mode2Formless: { return (int)BlockSize.CdRomMode2Formless; }
+                case TrackType.Mode2Mixed: { return (int)BlockSize.CdRomMode2Mixed; }
+                case TrackType.ModeRaw: { return (int)BlockSize.CdRaw; }
             }
 
             return 0;
@@ -66,7 +66,7 @@ namespace SolteLin.Burner
 
         public static TrackType GetTrackType(byte[] blockData)
         {
-            return GetTrackType(blockData, 2448);
+            return GetTrackType(blockData, (int)BlockSize.CdRaw);
         }
 
         public static TrackType GetTrackType(byte[] blockData, int blockSize)
