@@ -362,7 +362,7 @@ namespace SolteLin.Burner
 				return;
 			}
 
-			if (this._buffer == null || this._buffer.Length > 65535) {
+			if (this._buffer == null || this._buffer.Length > UInt16.MaxValue) {
 				return;
 			}
 
