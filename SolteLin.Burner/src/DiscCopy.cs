@@ -511,7 +511,7 @@ namespace SolteLin.Burner
 		private void UpdateError(IntPtr nativeDiscCopy)
 		{
 			_errorInfo = new ErrorInfo();
-			_errorInfo.Code = 0;
+			_errorInfo.Code = GenericError.Success;
 			_errorInfo.Facility = ErrorFacility.Success;
 			_errorInfo.Message = string.Empty;
 
